@@ -1,0 +1,36 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+[DefaultExecutionOrder(-100)]
+public class BaseText : DataBase
+{
+	public static Dictionary<int, Data> data = new Dictionary<int, Data>();
+
+	public class Data
+	{
+		public int id;
+		public TextLocalize text = new TextLocalize();
+		public Data()
+		{
+			id = CsvReader.Int(aa[0]);
+			int i = System.Enum.GetNames(typeof(MyTextLanguage)).Length;
+			int j;
+			for (int n = 0; n < i; n++)
+			{
+				j= n + 1;
+				text.settingLanguage [n].text =("" + aa [j]).Replace("\\n", "\n");
+			}
+		}
+	}
+
+    //csvを読んで、初期化
+    void Awake()
+	{
+		data = new Dictionary<int, Data>();
+		LoadData<Data>(csvText, data);
+print("csvTextLoaded "+data.Count);
+	}
+	void OnEnable()
+	{
+	}
+}
