@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Twitter;
 using System.Collections;
 using System.Collections.Generic;
-using UniRx;
 
 public class GameOverManager : ResultBase
 {

@@ -5,7 +5,6 @@ using System.Text;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-using BaseAds;
 using System.Collections.Generic;
 
 /// <summary>

@@ -67,4 +67,12 @@ public class ShakeTransform : MonoBehaviour
         timer = 0;
         this.shakeTime = shakeTime;
     }
+
+	/// <summary>
+	/// Transform を揺らす（false または省略でカーブ0、trueでカーブ1）
+	/// </summary>
+	public void Shake(float shakeTime, float rate, bool isSecondCurve = false)
+    {
+        Shake(shakeTime, rate, isSecondCurve ? 1 : 0);
+    }
 }

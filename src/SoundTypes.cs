@@ -9,7 +9,7 @@ public enum SoundPlayType
 
 public enum SoundReplaceMode
 {
-	None,
+	Empty,
 	OverrideOld,
 	OverrideLatest,
 }

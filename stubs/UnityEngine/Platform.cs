@@ -1,0 +1,256 @@
+// Stand-in for the engine's platform services: Input (state the host sets each frame), Screen,
+// Camera, Application, PlayerPrefs (a file in the data folder), Debug (standard error), scenes,
+// the splash screen, and the data folder that GAME_DATA_DIR names.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13 }
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	/// <summary>The host sets the pointer and keys before each frame; Runtime clears the one-frame parts.</summary>
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
+		static bool s_Down, s_Up, s_Held;
+
+		public static Vector3 mousePosition { get; set; }
+		public static Touch[] touches { get; set; } = new Touch[0];
+		public static int touchCount { get { return touches.Length; } }
+
+		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && s_Down; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && s_Up; }
+		public static bool GetMouseButton(int button) { return button == 0 && s_Held; }
+
+		/// <summary>Host: a key pressed this frame.</summary>
+		public static void PressKey(KeyCode key) { s_KeysDown.Add(key); }
+		/// <summary>Host: the pointer goes down this frame at the given screen position.</summary>
+		public static void PointerDown(Vector2 pos) { mousePosition = pos; s_Down = true; s_Held = true; }
+		/// <summary>Host: the held pointer moves.</summary>
+		public static void PointerMove(Vector2 pos) { mousePosition = pos; }
+		/// <summary>Host: the pointer is released this frame.</summary>
+		public static void PointerUp(Vector2 pos) { mousePosition = pos; s_Up = true; s_Held = false; }
+
+		internal static void ResetFrame()
+		{
+			s_KeysDown.Clear();
+			s_Down = false;
+			s_Up = false;
+		}
+	}
+
+	public static class Screen
+	{
+		public static int width { get; set; } = 540;
+		public static int height { get; set; } = 960;
+	}
+
+	/// <summary>
+	/// A plain orthographic camera: the screen's centre looks at the camera's position, and
+	/// orthographicSize world units span half the screen's height.
+	/// </summary>
+	public class Camera : Behaviour
+	{
+		public float orthographicSize = 480f;
+		public bool orthographic = true;
+		public Rect rect = new Rect(0, 0, 1, 1);
+		public Color backgroundColor = Color.black;
+
+		public static Camera main
+		{
+			get
+			{
+				var go = GameObject.FindGameObjectWithTag("MainCamera");
+				return go == null ? null : go.GetComponent<Camera>();
+			}
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			float unit = orthographicSize * 2f / Screen.height;
+			Vector3 c = transform.position;
+			return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, c.z + p.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 w)
+		{
+			float unit = orthographicSize * 2f / Screen.height;
+			Vector3 c = transform.position;
+			return new Vector3((w.x - c.x) / unit + Screen.width / 2f, (w.y - c.y) / unit + Screen.height / 2f, w.z - c.z);
+		}
+	}
+
+	public enum SystemLanguage
+	{
+		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
+		Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian,
+		Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian,
+		SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese,
+		ChineseSimplified, ChineseTraditional, Unknown,
+	}
+
+	public enum RuntimePlatform { Android = 11 }
+
+	public static class Application
+	{
+		public static string version { get; set; } = "1.0.0";
+		public static string identifier { get; set; } = "com.example.game";
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+
+		/// <summary>From LANG, as a device reports its language: ja, zh_CN, zh_TW, en, ...</summary>
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				string lang = (Environment.GetEnvironmentVariable("LANG") ?? "").ToLowerInvariant();
+				if (lang.StartsWith("ja")) return SystemLanguage.Japanese;
+				if (lang.StartsWith("zh_tw") || lang.StartsWith("zh_hk") || lang.StartsWith("zh-tw") || lang.StartsWith("zh_hant")) return SystemLanguage.ChineseTraditional;
+				if (lang.StartsWith("zh")) return SystemLanguage.ChineseSimplified;
+				if (lang.StartsWith("en") || lang.Length == 0 || lang.StartsWith("c.") || lang == "c" || lang == "posix") return SystemLanguage.English;
+				string code = lang.Substring(0, Math.Min(2, lang.Length));
+				switch (code)
+				{
+					case "ko": return SystemLanguage.Korean;
+					case "fr": return SystemLanguage.French;
+					case "de": return SystemLanguage.German;
+					case "es": return SystemLanguage.Spanish;
+					default: return SystemLanguage.Unknown;
+				}
+			}
+		}
+
+		public static void OpenURL(string url) { Runtime.Print("url " + url); }
+
+		/// <summary>The data folder: GAME_DATA_DIR, default data/ under the working folder.</summary>
+		public static string persistentDataPath
+		{
+			get
+			{
+				string dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+				if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Directory.GetCurrentDirectory(), "data");
+				dir = Path.GetFullPath(dir);
+				Directory.CreateDirectory(dir);
+				return dir;
+			}
+		}
+	}
+
+	/// <summary>Key/value settings kept in prefs.txt in the data folder, one "type key value" a line.</summary>
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, object> s_Values;
+		static string s_LoadedFrom;
+
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "prefs.txt"); } }
+
+		static Dictionary<string, object> Values
+		{
+			get
+			{
+				string path = FilePath;
+				if (s_Values == null || s_LoadedFrom != path)
+				{
+					s_Values = new Dictionary<string, object>();
+					s_LoadedFrom = path;
+					if (File.Exists(path))
+					{
+						foreach (string line in File.ReadAllLines(path))
+						{
+							string[] p = line.Split(new[] { '\t' }, 3);
+							if (p.Length < 3) continue;
+							string v = Uri.UnescapeDataString(p[2]);
+							if (p[0] == "i") s_Values[Uri.UnescapeDataString(p[1])] = int.Parse(v, CultureInfo.InvariantCulture);
+							else if (p[0] == "f") s_Values[Uri.UnescapeDataString(p[1])] = float.Parse(v, CultureInfo.InvariantCulture);
+							else s_Values[Uri.UnescapeDataString(p[1])] = v;
+						}
+					}
+				}
+				return s_Values;
+			}
+		}
+
+		public static int GetInt(string key, int defaultValue = 0)
+		{
+			object v;
+			return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
+		}
+		public static float GetFloat(string key, float defaultValue = 0f)
+		{
+			object v;
+			return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
+		}
+		public static string GetString(string key, string defaultValue = "")
+		{
+			object v;
+			return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+		}
+		public static void SetInt(string key, int value) { Values[key] = value; }
+		public static void SetFloat(string key, float value) { Values[key] = value; }
+		public static void SetString(string key, string value) { Values[key] = value ?? ""; }
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { Values.Remove(key); }
+		public static void DeleteAll() { Values.Clear(); Save(); }
+
+		public static void Save()
+		{
+			var lines = Values.Select(p =>
+			{
+				string type = p.Value is int ? "i" : p.Value is float ? "f" : "s";
+				string v = p.Value is float ? ((float)p.Value).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(p.Value, CultureInfo.InvariantCulture);
+				return type + "\t" + Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(v);
+			});
+			File.WriteAllLines(FilePath, lines);
+		}
+	}
+
+	/// <summary>Logs go to standard error, so that standard output stays the player's view.</summary>
+	public static class Debug
+	{
+		public static void Log(object message) { Console.Error.WriteLine(message); }
+		public static void LogWarning(object message) { Console.Error.WriteLine("warning: " + message); }
+		public static void LogError(object message) { Console.Error.WriteLine("error: " + message); }
+		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
+	}
+
+	public enum FilterMode { Point, Bilinear, Trilinear }
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public struct Scene
+	{
+		public string name { get; internal set; }
+	}
+
+	public static class SceneManager
+	{
+		/// <summary>Takes effect at the end of the frame.</summary>
+		public static void LoadScene(string sceneName) { Runtime.RequestScene(sceneName); }
+		public static Scene GetActiveScene() { return new Scene { name = Runtime.s_SceneName }; }
+	}
+}
+
+namespace UnityEngine.Rendering
+{
+	public static class SplashScreen
+	{
+		public static bool isFinished { get { return true; } }
+	}
+}
