@@ -91,6 +91,12 @@ namespace UnityEngine
 			Input.ResetFrame();
 		}
 
+		/// <summary>The scene's root objects that are active, in creation order.</summary>
+		public static List<GameObject> Roots()
+		{
+			return s_Objects.Where(g => !g.m_Destroyed && !g.IsAsset && g.transform.parent == null && g.activeInHierarchy).ToList();
+		}
+
 		// ---------------------------------------------------------------- frame
 
 		public static void Step()
@@ -541,7 +547,12 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- scenes
 
-		internal static void RequestScene(string name) { s_PendingScene = name; }
+		internal static void RequestScene(string name)
+		{
+			if (!s_SceneBuilders.ContainsKey(name))
+				Print("error Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+			else s_PendingScene = name;
+		}
 
 		static void DoLoadScene(string name)
 		{
@@ -649,7 +660,7 @@ namespace UnityEngine
 			var other = w as Coroutine;
 			if (other != null) return other.m_Done;
 			var op = w as AsyncOperation;
-			if (op != null) return op.isDone;
+			if (op != null) return later && op.isDone;
 			return later;
 		}
 

@@ -172,6 +172,13 @@ namespace UnityEngine.EventSystems
 			return true;
 		}
 
+		/// <summary>The pointer goes down on the object (the start of a slider's drag).</summary>
+		public static void Press(GameObject go)
+		{
+			var data = new PointerEventData(current) { pointerPress = go };
+			foreach (var h in go.GetComponents<IPointerDownHandler>()) Safe(() => h.OnPointerDown(data));
+		}
+
 		/// <summary>The pointer is released on the object (the end of a slider's drag).</summary>
 		public static void Release(GameObject go)
 		{
