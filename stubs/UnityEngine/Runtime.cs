@@ -571,6 +571,8 @@ namespace UnityEngine
 				.OrderBy(b => ExecutionOrder(b.GetType())).ThenBy(b => b.m_Order).ToList();
 			foreach (var b in toWake)
 				if (!b.m_Destroyed && b.gameObject.IsLive) Wake(b);
+			// The load ends its frame: what Awake destroyed is gone before the first Update.
+			ProcessDestroys();
 		}
 
 		// ---------------------------------------------------------------- coroutines
