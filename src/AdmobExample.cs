@@ -45,7 +45,7 @@ public class AdmobExample : MonoBehaviour
     public void OnButtonInterstitial()
     {
         adLoadCanvas.gameObject.SetActive(true);
-        corutine = StartCoroutine(AdmobManager.Instance.ShowInterstitial(string.Empty, InterstitialCallback, true));
+        corutine = StartCoroutine(AdmobManager.Instance.ShowInterstitial(HP1Admob.GetIntersitialUnitId(), InterstitialCallback, true));
     }
 
     public void OnButtonInterstitial2()
@@ -68,7 +68,7 @@ public class AdmobExample : MonoBehaviour
 
     private IEnumerator StartInterstitial()
     {
-        var i = AdmobManager.Instance.ShowInterstitial(string.Empty, InterstitialCallbackBeginOnly, true);
+        var i = AdmobManager.Instance.ShowInterstitial(HP1Admob.GetIntersitialUnitId(), InterstitialCallbackBeginOnly, true);
         yield return i;
     }
 

@@ -16,7 +16,7 @@ static class LogoScene
 		boot.transform.Find("MainDialog/ButtonLayout").gameObject.SetActive(false);
 
 		var version = Kit.Dialog<DialogManager>("VersionDialog", canvas, 20);
-		Kit.LangLabel("Message", Kit.Body(version), 1002);
+		Kit.LangLabel("Message", Kit.Body(version), 20001);
 
 		var strap = new GameObject("BootStrap").AddComponent<BootStrap>();
 		Kit.Set(strap, "bootObj", boot.gameObject);
