@@ -231,7 +231,7 @@ static class Prefabs
 		{
 			var m = d.gameObject.AddComponent<DebugManager>();
 			var body = Kit.Body(d);
-			Kit.LangLabel("Title", body, 24001);
+			Kit.LangLabel("DebugTitle", body, 24001);
 			var scroll = Kit.Go("EnemyList", body, typeof(ScrollRect)).GetComponent<ScrollRect>();
 			scroll.content = (RectTransform)Kit.Go("Content", scroll.gameObject, typeof(VerticalLayoutGroup)).transform;
 			Kit.Set(m, "item", item);

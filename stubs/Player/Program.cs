@@ -2,6 +2,7 @@
 // first scene (the first argument, Logo by default), and runs frames of 1/60 s as the player's
 // commands on standard input ask:
 //   wait S | tap NAME | drag DX DY [S] | key escape | set NAME VALUE | show | quit
+// (NAME may end in #N: the N-th object of that name, for clones of one prefab)
 // Standard output is the player's view: scene, sound, url, share, ad and error lines as they happen,
 // and what show prints. Logs go to standard error.
 using System;
@@ -88,8 +89,19 @@ static class Program
 		return true;
 	}
 
-	/// <summary>Live objects named by NAME, or by a path a/b matching the end of their path.</summary>
+	/// <summary>
+	/// Live objects named by NAME, or by a path a/b matching the end of their path; NAME#N is the
+	/// N-th of them in the hierarchy's order (clones of one prefab share their names).
+	/// </summary>
 	static IEnumerable<GameObject> Named(string name)
+	{
+		int hash = name.LastIndexOf('#'), n;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+			return NamedAll(name.Substring(0, hash)).Skip(n - 1).Take(1);
+		return NamedAll(name);
+	}
+
+	static IEnumerable<GameObject> NamedAll(string name)
 	{
 		string[] parts = name.Split('/');
 		foreach (var t in Runtime.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>()))
@@ -176,6 +188,7 @@ static class Program
 			t = t.parent;
 			path = t.name + "/" + path;
 		}
+		if (Named(path).Count() > 1) return go.name + "#" + (Named(go.name).ToList().IndexOf(go) + 1);
 		return path;
 	}
 }
