@@ -1,6 +1,11 @@
-// Stand-in for the ad SDK's GoogleMobileAds.Api classes that the game calls: no network and no ad
-// is shown. LoadAd loads at once and raises OnAdLoaded (or, for a request without a unit id,
-// OnAdFailedToLoad); Show prints "ad KIND UNIT" and raises the events a watched ad raises.
+// Stand-in for the ad SDK's GoogleMobileAds.Api classes that the game calls: no ad is fetched or
+// drawn. As in the SDK, the outcome of LoadAd arrives later, on the main thread in the next frame:
+// OnAdLoaded (IsLoaded turns true), or OnAdFailedToLoad with "Network Error" when the device had no
+// network at the time of the request. The device has no network while the environment variable
+// GAME_NETWORK is "off" (read at each request; a test may set and clear it). Show prints
+// "ad KIND UNIT" on the player's view and raises the events a watched ad raises (interstitial:
+// opening, closed; reward: opening, rewarded, closed), after which the ad is no longer loaded. A
+// banner prints "ad banner UNIT" each time it appears: once loaded unless hidden, or on Show.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,14 +14,15 @@ namespace GoogleMobileAds.Api
 {
 	public static class MobileAds
 	{
+		/// <summary>Nothing to set up: the stand-in's ads need no account.</summary>
 		public static void Initialize(string appId) { }
 	}
 
 	public class AdRequest
 	{
-		public List<string> TestDevices { get; private set; }
+		readonly List<string> m_TestDevices;
 
-		AdRequest(List<string> testDevices) { TestDevices = testDevices; }
+		AdRequest(List<string> testDevices) { m_TestDevices = testDevices; }
 
 		public class Builder
 		{
@@ -28,10 +34,7 @@ namespace GoogleMobileAds.Api
 
 	public class AdSize
 	{
-		public int Width { get; private set; }
-		public int Height { get; private set; }
-		AdSize(int width, int height) { Width = width; Height = height; }
-		public static readonly AdSize Banner = new AdSize(320, 50);
+		public static readonly AdSize Banner = new AdSize();
 	}
 
 	public class AdFailedToLoadEventArgs : EventArgs
@@ -41,11 +44,37 @@ namespace GoogleMobileAds.Api
 
 	public class CustomNativeEventArgs : EventArgs { }
 
+	/// <summary>Runs the SDK's callbacks on the main thread in the next frame, as the plug-in's executor does.</summary>
+	class MobileAdsEventExecutor : MonoBehaviour
+	{
+		static MobileAdsEventExecutor s_Instance;
+		static readonly List<Action> s_Queue = new List<Action>();
+
+		public static void ExecuteInUpdate(Action action)
+		{
+			if (s_Instance == null)
+			{
+				var go = new GameObject("MobileAdsMainThreadExecuter");
+				DontDestroyOnLoad(go);
+				s_Instance = go.AddComponent<MobileAdsEventExecutor>();
+			}
+			s_Queue.Add(action);
+		}
+
+		void Update()
+		{
+			var due = s_Queue.ToArray();
+			s_Queue.Clear();
+			foreach (var action in due) action();
+		}
+	}
+
 	/// <summary>The loading and showing that the three ad kinds share.</summary>
 	public abstract class AdBase
 	{
 		protected string m_UnitId;
 		bool m_Loaded;
+		bool m_Destroyed;
 
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -56,17 +85,32 @@ namespace GoogleMobileAds.Api
 
 		protected void Load(AdRequest request)
 		{
-			if (string.IsNullOrEmpty(m_UnitId) || request == null)
+			m_Loaded = false;
+			bool online = Environment.GetEnvironmentVariable("GAME_NETWORK") != "off";
+			MobileAdsEventExecutor.ExecuteInUpdate(() =>
 			{
-				m_Loaded = false;
-				OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Invalid request" });
-				return;
-			}
-			m_Loaded = true;
-			OnAdLoaded?.Invoke(this, EventArgs.Empty);
+				if (m_Destroyed) return;
+				if (!online)
+				{
+					OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+					return;
+				}
+				m_Loaded = true;
+				Loaded();
+				OnAdLoaded?.Invoke(this, EventArgs.Empty);
+			});
 		}
 
+		protected virtual void Loaded() { }
+
 		public bool IsLoaded() { return m_Loaded; }
+
+		/// <summary>A destroyed ad is not loaded and raises no more events.</summary>
+		public virtual void Destroy()
+		{
+			m_Destroyed = true;
+			m_Loaded = false;
+		}
 
 		public void Show()
 		{
@@ -86,24 +130,40 @@ namespace GoogleMobileAds.Api
 
 	public class BannerView : AdBase
 	{
-		bool m_Shown;
+		bool m_Hidden;
+		bool m_Visible;
 
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { m_UnitId = adUnitId; }
 
 		protected override string Kind { get { return "banner"; } }
 
-		public void LoadAd(AdRequest request) { Load(request); if (IsLoaded()) Display(); }
+		public void LoadAd(AdRequest request) { Load(request); }
 
-		/// <summary>A banner stays on screen: it is printed once each time it appears.</summary>
-		public new void Show() { Display(); }
-		void Display()
+		protected override void Loaded() { Appear(); }
+
+		/// <summary>A banner stays on screen: no opening or closing, only appearing.</summary>
+		public new void Show()
 		{
-			if (m_Shown || !IsLoaded()) return;
-			m_Shown = true;
+			m_Hidden = false;
+			Appear();
+		}
+		public void Hide()
+		{
+			m_Hidden = true;
+			m_Visible = false;
+		}
+		public override void Destroy()
+		{
+			Hide();
+			base.Destroy();
+		}
+
+		void Appear()
+		{
+			if (m_Visible || m_Hidden || !IsLoaded()) return;
+			m_Visible = true;
 			Runtime.Print("ad banner " + m_UnitId);
 		}
-		public void Hide() { m_Shown = false; }
-		public void Destroy() { m_Shown = false; }
 	}
 
 	public class InterstitialAd : AdBase
@@ -111,7 +171,6 @@ namespace GoogleMobileAds.Api
 		public InterstitialAd(string adUnitId) { m_UnitId = adUnitId; }
 		protected override string Kind { get { return "interstitial"; } }
 		public void LoadAd(AdRequest request) { Load(request); }
-		public void Destroy() { }
 	}
 
 	public class RewardBasedVideoAd : AdBase

@@ -152,7 +152,7 @@ namespace UnityEngine
 			{
 				if (m_StartAt < 0) return 0f;
 				if (m_PausedAt >= 0) return m_PausedAt;
-				return (float)(Now - m_StartAt) * Math.Abs(pitch) + m_Offset;
+				return (float)Math.Max(0, Now - m_StartAt) * Math.Abs(pitch) + m_Offset;
 			}
 		}
 
@@ -169,13 +169,20 @@ namespace UnityEngine
 		public float time
 		{
 			get { return clip == null || m_StartAt < 0 ? m_Offset : (loop ? Elapsed % clip.length : Math.Min(Elapsed, clip.length)); }
-			set { m_Offset = value; if (m_StartAt >= 0) { m_StartAt = Now; if (m_PausedAt >= 0) m_PausedAt = value; } }
+			set
+			{
+				m_Offset = value;
+				if (m_PausedAt >= 0) m_PausedAt = value;
+				else if (m_StartAt >= 0 && m_StartAt < Now) m_StartAt = Now;
+			}
 		}
 		public int timeSamples
 		{
 			get { return clip == null ? 0 : (int)(time * clip.frequency); }
 			set { time = clip == null ? 0f : (float)value / clip.frequency; }
 		}
+
+		void OnEnable() { if (playOnAwake) Play(); }
 
 		public void Play() { PlayScheduled(Now); }
 		public void PlayScheduled(double at)
@@ -201,54 +208,30 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		public float normalizedTime { get; internal set; }
-		public int shortNameHash { get; internal set; }
 	}
 
 	/// <summary>
-	/// Every state lasts one second: normalizedTime runs from where Play put it, at the "Speed"
-	/// parameter's rate, in scaled or unscaled time as updateMode says.
+	/// Every state lasts one second: while the animator is active and enabled, each frame moves
+	/// normalizedTime on by the frame's time (scaled, or unscaled as updateMode says) times the
+	/// "Speed" parameter.
 	/// </summary>
 	public class Animator : Behaviour
 	{
 		public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
-		public float speed = 1f;
-		[NonSerialized] string m_State = "";
-		[NonSerialized] float m_Start;
-		[NonSerialized] float m_StartClock;
-		[NonSerialized] readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+		[NonSerialized] float m_Time;
+		[NonSerialized] float m_Speed = 1f;
 
-		float Clock { get { return updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; } }
-		float Rate
+		void Update()
 		{
-			get
-			{
-				float s;
-				return speed * (m_Floats.TryGetValue("Speed", out s) ? s : 1f);
-			}
+			m_Time += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * m_Speed;
 		}
-		float Normalized { get { return m_Start + (Clock - m_StartClock) * Rate; } }
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
-		public void Play(string stateName, int layer, float normalizedTime)
-		{
-			m_State = stateName;
-			m_Start = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
-			m_StartClock = Clock;
-		}
-		public void SetFloat(string name, float value)
-		{
-			m_Start = Normalized;
-			m_StartClock = Clock;
-			m_Floats[name] = value;
-		}
-		public float GetFloat(string name)
-		{
-			float v;
-			return m_Floats.TryGetValue(name, out v) ? v : 0f;
-		}
+		public void Play(string stateName, int layer, float normalizedTime) { m_Time = normalizedTime; }
+		public void SetFloat(string name, float value) { if (name == "Speed") m_Speed = value; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo { normalizedTime = Normalized, shortNameHash = m_State.GetHashCode() };
+			return new AnimatorStateInfo { normalizedTime = m_Time };
 		}
 	}
 

@@ -9,25 +9,25 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13 }
-
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public TouchPhase phase { get; set; }
+		public int fingerId { get; internal set; }
+		public Vector2 position { get; internal set; }
 	}
 
-	/// <summary>The host sets the pointer and keys before each frame; Runtime clears the one-frame parts.</summary>
+	/// <summary>
+	/// The host sets the pointer and keys before each frame; Runtime clears the one-frame parts. As
+	/// on a touch screen, a held pointer is also touch 0 (until the frame it is released in ends).
+	/// </summary>
 	public static class Input
 	{
 		static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 		static bool s_Down, s_Up, s_Held;
 
 		public static Vector3 mousePosition { get; set; }
-		public static Touch[] touches { get; set; } = new Touch[0];
+		public static Touch[] touches { get; private set; } = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
 
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
@@ -38,16 +38,21 @@ namespace UnityEngine
 		/// <summary>Host: a key pressed this frame.</summary>
 		public static void PressKey(KeyCode key) { s_KeysDown.Add(key); }
 		/// <summary>Host: the pointer goes down this frame at the given screen position.</summary>
-		public static void PointerDown(Vector2 pos) { mousePosition = pos; s_Down = true; s_Held = true; }
+		public static void PointerDown(Vector2 pos) { s_Down = true; s_Held = true; PointerMove(pos); }
 		/// <summary>Host: the held pointer moves.</summary>
-		public static void PointerMove(Vector2 pos) { mousePosition = pos; }
+		public static void PointerMove(Vector2 pos)
+		{
+			mousePosition = pos;
+			if (s_Held || s_Up) touches = new[] { new Touch { fingerId = 0, position = pos } };
+		}
 		/// <summary>Host: the pointer is released this frame.</summary>
-		public static void PointerUp(Vector2 pos) { mousePosition = pos; s_Up = true; s_Held = false; }
+		public static void PointerUp(Vector2 pos) { s_Up = true; s_Held = false; PointerMove(pos); }
 
 		internal static void ResetFrame()
 		{
 			s_KeysDown.Clear();
 			s_Down = false;
+			if (s_Up) touches = new Touch[0];
 			s_Up = false;
 		}
 	}
@@ -59,15 +64,13 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A plain orthographic camera: the screen's centre looks at the camera's position, and
-	/// orthographicSize world units span half the screen's height.
+	/// A plain orthographic camera: the centre of its viewport rect (a fraction of the screen) looks
+	/// at the camera's position, and orthographicSize world units span half the viewport's height.
 	/// </summary>
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 480f;
-		public bool orthographic = true;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public Color backgroundColor = Color.black;
 
 		public static Camera main
 		{
@@ -80,16 +83,10 @@ namespace UnityEngine
 
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
-			float unit = orthographicSize * 2f / Screen.height;
+			float unit = orthographicSize * 2f / (rect.height * Screen.height);
+			float cx = (rect.x + rect.width / 2f) * Screen.width, cy = (rect.y + rect.height / 2f) * Screen.height;
 			Vector3 c = transform.position;
-			return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, c.z + p.z);
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 w)
-		{
-			float unit = orthographicSize * 2f / Screen.height;
-			Vector3 c = transform.position;
-			return new Vector3((w.x - c.x) / unit + Screen.width / 2f, (w.y - c.y) / unit + Screen.height / 2f, w.z - c.z);
+			return new Vector3(c.x + (p.x - cx) * unit, c.y + (p.y - cy) * unit, c.z + p.z);
 		}
 	}
 

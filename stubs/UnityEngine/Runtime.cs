@@ -102,6 +102,7 @@ namespace UnityEngine
 		public static void Step()
 		{
 			Time.BeginFrame(FrameTime);
+			CallStarts();
 			s_Phase = 1;
 			while (Time.s_FixedTime + Time.fixedDeltaTime <= Time.time + 1e-6f)
 			{
@@ -657,8 +658,6 @@ namespace UnityEngine
 			if (s_Phase != 0) return false;
 			if (w == null) return later;
 			if (w is WaitForSeconds) return later && Time.time >= co.m_WaitUntil - 1e-6f;
-			var cy = w as CustomYieldInstruction;
-			if (cy != null) return later && !cy.keepWaiting;
 			var other = w as Coroutine;
 			if (other != null) return other.m_Done;
 			var op = w as AsyncOperation;
@@ -706,9 +705,13 @@ namespace UnityEngine
 
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-	public abstract class CustomYieldInstruction
+	/// <summary>Yielded, it runs as a nested routine: polled at once, then each frame until keepWaiting is false.</summary>
+	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
+		public object Current { get { return null; } }
+		public bool MoveNext() { return keepWaiting; }
+		public void Reset() { }
 	}
 
 	public sealed class WaitForSecondsRealtime : CustomYieldInstruction

@@ -71,26 +71,23 @@ namespace UnityEngine
 			NullValueHandling = NullValueHandling.Include,
 		};
 
-		public static string ToJson(object obj) { return ToJson(obj, false); }
-		public static string ToJson(object obj, bool prettyPrint)
+		public static string ToJson(object obj)
 		{
 			if (obj == null) return "";
-			return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
+			return JsonConvert.SerializeObject(obj, Formatting.None, s_Settings);
 		}
 
-		public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-		public static object FromJson(string json, Type type)
+		public static T FromJson<T>(string json)
 		{
-			if (string.IsNullOrEmpty(json)) return null;
-			return JsonConvert.DeserializeObject(json, type, s_Settings);
+			if (string.IsNullOrEmpty(json)) return default(T);
+			return JsonConvert.DeserializeObject<T>(json, s_Settings);
 		}
 
+		/// <summary>Fields the JSON names are replaced; the others keep their values. OnAfterDeserialize runs once.</summary>
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{
 			if (string.IsNullOrEmpty(json)) return;
 			JsonConvert.PopulateObject(json, objectToOverwrite, s_Settings);
-			var r = objectToOverwrite as ISerializationCallbackReceiver;
-			if (r != null) r.OnAfterDeserialize();
 		}
 	}
 
@@ -181,7 +178,8 @@ namespace UnityEngine.Networking
 
 	/// <summary>
 	/// SendWebRequest makes a real HTTP GET and waits for it, so the simulated clock does not run
-	/// on while the answer is on its way; the operation it returns is done.
+	/// on while the answer is on its way; the operation it returns is done. While the environment
+	/// variable GAME_NETWORK is "off" the device has no network and every request fails so.
 	/// </summary>
 	public class UnityWebRequest : IDisposable
 	{
@@ -204,6 +202,8 @@ namespace UnityEngine.Networking
 		{
 			try
 			{
+				if (Environment.GetEnvironmentVariable("GAME_NETWORK") == "off")
+					throw new WebException("Cannot resolve destination host", WebExceptionStatus.NameResolutionFailure);
 				var req = (HttpWebRequest)WebRequest.Create(url);
 				req.Method = method;
 				req.Timeout = timeout > 0 ? timeout * 1000 : 10000;

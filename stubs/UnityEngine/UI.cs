@@ -469,31 +469,40 @@ namespace UnityEngine.UI
 	{
 		public RectTransform content;
 		public RectTransform viewport;
-		public bool horizontal = true;
 		public bool vertical = true;
-		public Vector2 velocity;
 
-		RectTransform View { get { return viewport != null ? viewport : transform as RectTransform; } }
-
-		/// <summary>1 at the top of the content, 0 at its bottom, from the content's position in the view.</summary>
+		/// <summary>
+		/// 0 with the content's bottom at the view's bottom, 1 with its top at the view's top (when
+		/// the content is no taller than the view: 1 while its bottom is below the view's bottom).
+		/// </summary>
 		public float verticalNormalizedPosition
 		{
 			get
 			{
 				if (content == null) return 0f;
-				float hidden = content.rect.height - View.rect.height;
-				if (hidden <= 0) return content.anchoredPosition.y > 0 ? 0f : 1f;
-				return 1f - content.anchoredPosition.y / hidden;
+				float view, cont, hidden = Hidden(out view, out cont);
+				if (hidden <= 0) return view > cont ? 1f : 0f;
+				return (view - cont) / hidden;
 			}
 			set
 			{
 				if (content == null) return;
-				float hidden = Math.Max(0f, content.rect.height - View.rect.height);
-				content.anchoredPosition = new Vector2(content.anchoredPosition.x, (1f - value) * hidden);
+				float view, cont, hidden = Hidden(out view, out cont);
+				content.position += new Vector3(0, view - value * hidden - cont, 0);
 			}
 		}
-		public float horizontalNormalizedPosition { get; set; }
-		public void StopMovement() { velocity = Vector2.zero; }
+
+		/// <summary>How much taller the content is than the view; view and cont are their bottoms (world y).</summary>
+		float Hidden(out float view, out float cont)
+		{
+			var v = new Vector3[4];
+			var c = new Vector3[4];
+			(viewport != null ? viewport : (RectTransform)transform).GetWorldCorners(v);
+			content.GetWorldCorners(c);
+			view = v[0].y;
+			cont = c[0].y;
+			return (c[1].y - c[0].y) - (v[1].y - v[0].y);
+		}
 	}
 
 	public class RectMask2D : EventSystems.UIBehaviour { }
