@@ -23,6 +23,7 @@ public static class HostRun
 			RedirectStandardInput = true,
 			RedirectStandardOutput = true,
 			RedirectStandardError = true,
+			StandardOutputEncoding = System.Text.Encoding.UTF8,
 		};
 		psi.EnvironmentVariables["GAME_DATA_DIR"] = dataDir ?? NewDataDir();
 		psi.EnvironmentVariables["LANG"] = "en_US.UTF-8";

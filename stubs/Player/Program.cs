@@ -18,6 +18,8 @@ static class Program
 	static int Main(string[] args)
 	{
 		System.Threading.Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+		Console.OutputEncoding = new System.Text.UTF8Encoding(false);
+		Runtime.Output = Console.Out;
 		Application.version = "1.0.0";
 		Application.identifier = "com.example.game";
 		Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
