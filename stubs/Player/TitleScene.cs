@@ -2,6 +2,7 @@
 // the base canvas) with its Start button and its header with Config and Profile, the settings
 // and profile dialogs, and the prefabs the title instantiates (the shared ones from Prefabs, the
 // stage select with its enemy panels and lock dialog, the about and licence dialogs).
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -37,18 +38,20 @@ static class TitleScene
 		Prefabs.WireMenuBase(manager, StageSelect());
 	}
 
-	/// <summary>Fills the profile dialog: the saved statistics and the about dialog prefab.</summary>
+	/// <summary>Fills the profile dialog: the saved statistics with their headings (LocalizeManager) and the about dialog prefab.</summary>
 	static void Profile(Hp1HeroDialogManager d)
 	{
 		var p = d.gameObject.AddComponent<ProfileManager>();
 		var body = Kit.Body(d);
 		string[] fields = { "playerNameText", "playTimeText", "totalRetryText", "totalTurnText", "totalDamageText", "versionText", "starText" };
 		string[] names = { "PlayerName", "PlayTime", "TotalRetry", "TotalTurn", "TotalDamage", "Version", "Star" };
+		var headings = new List<LocalizeData>();
 		for (int i = 0; i < fields.Length; i++)
 		{
-			Kit.LangLabel(names[i] + "Label", body, 21050 + i);
+			headings.Add(new LocalizeData { targetText = Kit.Label(names[i] + "Label", body), textId = 21050 + i });
 			Kit.Set(p, fields[i], Kit.Label(names[i], body));
 		}
+		Kit.Set(d.gameObject.AddComponent<LocalizeManager>(), "localizeDataList", headings);
 
 		var license = Prefabs.Dialog<Hp1HeroDialogManager>("License", 50, l =>
 		{
