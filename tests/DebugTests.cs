@@ -1,7 +1,8 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>The debug screen from the stage select's menu, driven through the host.</summary>
+/// <summary>The debug screen from the stage select's menu, driven through the host (Engine: see TitleTests).</summary>
+[Collection("Engine")]
 public class DebugTests
 {
 	const string OpenDebug = "wait 2\ntap StartButton\nwait 3\ntap MenuButton\nwait 1\ntap DebugButton\nwait 1\n";

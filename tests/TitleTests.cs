@@ -1,36 +1,38 @@
 using System;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
-/// <summary>The Title scene's jobs, driven through the host as a user types them.</summary>
+/// <summary>
+/// The Title scene's jobs, driven through the host as a user types them; in the Engine collection
+/// because the save they start from is written in process by the game's own SaveData.
+/// </summary>
+[Collection("Engine")]
 public class TitleTests
 {
-	static readonly object s_Lock = new object();
-	static string s_Template;
+	static string s_Save;
 
 	/// <summary>
 	/// A new data folder whose save has the tutorial finished (enemy 0 unlocked and the flag set, as
-	/// the first Start and the tutorial battle leave it), written once by the game's own SaveData.
+	/// the first Start and the tutorial battle leave it), written by the game's own SaveData.
 	/// </summary>
 	internal static string TutorialFinished()
 	{
-		lock (s_Lock)
+		string file = SaveData.GetSaveFilePath();
+		if (s_Save == null)
 		{
-			if (s_Template == null)
-			{
-				s_Template = HostRun.NewDataDir();
-				Environment.SetEnvironmentVariable("GAME_DATA_DIR", s_Template);
-				SaveData.Instance.rush.SetUnlocked(0, true);
-				SaveData.Instance.main.SetFinishedTutorial();
-				SaveData.Instance.Save();
-			}
-			string file = SaveData.GetSaveFilePath();
-			string dir = HostRun.NewDataDir();
-			string copy = Path.Combine(dir, file.Substring(s_Template.Length).TrimStart('/'));
-			Directory.CreateDirectory(Path.GetDirectoryName(copy));
-			File.Copy(file, copy);
-			return dir;
+			SaveData.Instance.Delete();
+			SaveData.Instance.rush.SetUnlocked(0, true);
+			SaveData.Instance.main.SetFinishedTutorial();
+			SaveData.Instance.Save();
+			s_Save = File.ReadAllText(file);
+			SaveData.Instance.Delete();
 		}
+		string dir = HostRun.NewDataDir();
+		string copy = Path.Combine(dir, file.Substring(Application.persistentDataPath.Length).TrimStart('/'));
+		Directory.CreateDirectory(Path.GetDirectoryName(copy));
+		File.WriteAllText(copy, s_Save);
+		return dir;
 	}
 
 	[Fact]
