@@ -1,7 +1,10 @@
 // The prefabs the Title and Battle scenes share, as the prefab files would hold them: the
 // confirmation dialog, the battle effect, the black fade-out, the ad-loading dialog, the unlock
 // check with its dialogs, and the header with its menu, settings and debug screen. Each is an asset
-// (never awake), cloned by the game's Instantiate.
+// (never awake), cloned by the game's Instantiate. Canvas layers: the black fade-out 200 (201 once
+// faded, left in place), the stage select 205 and its header 206 above it, the lock dialog 210, the
+// unlock and ending dialogs 212 and 214, the menu 220 with its settings and debug 230, the settings'
+// error 240, the confirmation 250, the ad loading 260.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,7 +53,7 @@ static class Prefabs
 	/// <summary>The confirmation dialog (return to the title, retry).</summary>
 	public static GameObject TitleNotice()
 	{
-		return Dialog<Hp1HeroDialogManager>("TitleNotice", 150, d => Kit.LangLabel("Message", Kit.Body(d), 21001)).gameObject;
+		return Dialog<Hp1HeroDialogManager>("TitleNotice", 250, d => Kit.LangLabel("Message", Kit.Body(d), 21001)).gameObject;
 	}
 
 	/// <summary>The battle start effect: flashes, hearts and the closing black.</summary>
@@ -95,7 +98,7 @@ static class Prefabs
 	/// <summary>The dialog shown while an ad loads; its Cancel stops waiting.</summary>
 	public static GameObject AdLoading()
 	{
-		return Dialog<DialogManager>("AdLoading", 250, d =>
+		return Dialog<DialogManager>("AdLoading", 260, d =>
 		{
 			Kit.LangLabel("Message", Kit.Body(d), 21006);
 			d.transform.Find("MainDialog/ButtonLayout/OKButton").gameObject.SetActive(false);
@@ -105,7 +108,7 @@ static class Prefabs
 	/// <summary>The unlock check with its unlock dialog and the ending dialog prefab.</summary>
 	public static GameObject UnlockCheck()
 	{
-		var ending = Dialog<Hp1HeroDialogManager>("EndingDialog", 220, d =>
+		var ending = Dialog<Hp1HeroDialogManager>("EndingDialog", 214, d =>
 		{
 			Kit.LangLabel("Message", Kit.Body(d), 21003);
 			OkOnly(d);
@@ -114,7 +117,7 @@ static class Prefabs
 		{
 			Kit.Stretch(root);
 			root.SetActive(false);
-			var dialog = Kit.Dialog<Hp1HeroDialogManager>("UnlockDialog", root, 210);
+			var dialog = Kit.Dialog<Hp1HeroDialogManager>("UnlockDialog", root, 212);
 			OkOnly(dialog);
 			var item = dialog.gameObject.AddComponent<UnlockDialogItem>();
 			item.atlas = new UnityEngine.U2D.SpriteAtlas();
@@ -133,7 +136,7 @@ static class Prefabs
 		return Runtime.CreateAsset("Header", root =>
 		{
 			Kit.Stretch(root);
-			root.GetComponent<Canvas>().sortingOrder = 100;
+			root.GetComponent<Canvas>().sortingOrder = 206;
 			root.SetActive(false);
 			var h = root.GetComponent<HeaderCanvasManager>();
 			var button = Button("MenuButton", root, h, "OnButtonMenu", 21020);
@@ -148,9 +151,9 @@ static class Prefabs
 	/// <summary>The menu: retry, title, settings, privacy policy, share, debug, screenshot share.</summary>
 	static GameObject Menu()
 	{
-		var config = Dialog<Hp1HeroDialogManager>("Config", 120, d => Config(d)).gameObject;
+		var config = Dialog<Hp1HeroDialogManager>("Config", 230, d => Config(d)).gameObject;
 		var debug = DebugScreen();
-		var menu = Dialog<Hp1HeroDialogManager>("Menu", 110, d =>
+		var menu = Dialog<Hp1HeroDialogManager>("Menu", 220, d =>
 		{
 			var m = d.gameObject.AddComponent<MenuManager>();
 			var body = Kit.Body(d);
@@ -197,7 +200,7 @@ static class Prefabs
 		Kit.Set(c, "langDropdown", lang);
 		Kit.Set(c, "resetButton", Button("ResetButton", body, c, "OnButtonReset", 21035));
 		Kit.Set(c, "fullResetButton", Button("FullResetButton", body, c, "OnButtonFullReset", 21036));
-		Kit.Set(c, "errorDialogPrefab", Dialog<Hp1HeroDialogManager>("ConfigError", 130, e =>
+		Kit.Set(c, "errorDialogPrefab", Dialog<Hp1HeroDialogManager>("ConfigError", 240, e =>
 		{
 			Kit.LangLabel("Message", Kit.Body(e), 21007);
 			OkOnly(e);
@@ -227,7 +230,7 @@ static class Prefabs
 			Kit.Button("MinusButton", root, i, "OnButtonMinusDefeatTurn", "-");
 			Kit.Button("PlusButton", root, i, "OnButtonAddDefeatTurn", "+");
 		}, typeof(RectTransform), typeof(DebugEnemyButtonItem));
-		return Dialog<Hp1HeroDialogManager>("Debug", 120, d =>
+		return Dialog<Hp1HeroDialogManager>("Debug", 230, d =>
 		{
 			var m = d.gameObject.AddComponent<DebugManager>();
 			var body = Kit.Body(d);

@@ -105,7 +105,7 @@ static class TitleScene
 			Kit.Set(item, "needStarText", Kit.Label("NeedStar", locked));
 		}, typeof(RectTransform), typeof(Image), typeof(Button), typeof(ButtonManager), typeof(EnemyButtonItem));
 
-		var lockDialog = Prefabs.Dialog<Hp1HeroDialogManager>("LockDialog", 60, d =>
+		var lockDialog = Prefabs.Dialog<Hp1HeroDialogManager>("LockDialog", 210, d =>
 		{
 			var item = d.gameObject.AddComponent<LockDialogItem>();
 			var needStar = Kit.Go("NeedStar", Kit.Body(d));
@@ -122,7 +122,7 @@ static class TitleScene
 		return Runtime.CreateAsset("StageSelect", root =>
 		{
 			Kit.Stretch(root);
-			root.GetComponent<Canvas>().sortingOrder = 20;
+			root.GetComponent<Canvas>().sortingOrder = 205;
 			root.SetActive(false);
 			Kit.LangLabel("StageSelectTitle", root, 21040);
 			var scroll = Kit.Go("EnemyList", root, typeof(ScrollRect)).GetComponent<ScrollRect>();
