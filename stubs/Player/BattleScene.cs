@@ -111,6 +111,8 @@ static class BattleScene
 		var anim = hero.AddComponent<PlayerAnimation>();
 		anim.atlas = atlas;
 		anim.sword = sword;
+		var dot = Kit.Go("EffectDot", field, typeof(ParticleSystem), typeof(FollowHero));
+		Kit.Set(dot.GetComponent<FollowHero>(), "pc", pcPosition.transform);
 		var icons = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
@@ -223,6 +225,7 @@ static class BattleScene
 		bm.messageRectTransform = (RectTransform)messageBox.transform;
 		bm.canvas = root.transform;
 		bm.pcparent = field.transform;
+		bm.effectdot = dot.GetComponent<ParticleSystem>();
 		bm.starNum = Kit.Get<Text>(headerManager, "starNumText");
 		Kit.Set(bm, "headerManager", headerManager);
 		bm.menuButton = Kit.Get<Button>(headerManager, "menuButton");
