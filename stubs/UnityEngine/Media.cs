@@ -37,13 +37,10 @@ namespace UnityEngine
 			{
 				case ".wav": case ".ogg": case ".mp3":
 					return new AudioClip { name = name };
-				case ".png": case ".jpg":
-					return new Sprite { name = name };
 				default:
 					return new TextAsset(File.ReadAllText(file)) { name = name };
 			}
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 
 		static string FindFile(string path)
 		{
@@ -68,13 +65,12 @@ namespace UnityEngine
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { m_Text = text; }
 		public string text { get { return m_Text; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_Text); } }
 		public override string ToString() { return m_Text; }
 	}
 
+	/// <summary>A blank placeholder image of a name.</summary>
 	public class Sprite : Object
 	{
-		public Rect rect = new Rect(0, 0, 100, 100);
 		public static Sprite Create(string name) { return new Sprite { name = name }; }
 	}
 
@@ -85,7 +81,7 @@ namespace UnityEngine
 		public virtual int height { get; protected set; }
 	}
 
-	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	/// <summary>A blank texture: ReadPixels captures nothing, EncodeToPNG gives a valid blank PNG of its size.</summary>
 	public class Texture2D : Texture
@@ -203,7 +199,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+	public enum AnimatorUpdateMode { Normal, UnscaledTime = 2 }
 
 	public struct AnimatorStateInfo
 	{
@@ -263,12 +259,6 @@ namespace UnityEngine
 			float t = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, t, t), new Keyframe(timeEnd, valueEnd, t, t));
 		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, 0), new Keyframe(timeEnd, valueEnd, 0, 0));
-		}
-
-		public int length { get { return keys.Length; } }
 
 		public float Evaluate(float time)
 		{
@@ -286,21 +276,17 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Holds its modules' values and its play state; no particles are simulated.</summary>
+	/// <summary>Holds its modules' values; no particles are simulated or drawn, so Play, Stop and Clear have none to act on.</summary>
 	public class ParticleSystem : Component
 	{
 		internal Color m_StartColor = Color.white;
 		internal float m_Arc = 360f;
 		internal Vector3 m_ShapeRotation;
 		internal float m_RateOverTime = 10f;
-		[NonSerialized] bool m_Playing;
-		[NonSerialized] int m_Count;
 
-		public bool isPlaying { get { return m_Playing; } }
-		public int particleCount { get { return m_Count; } }
-		public void Play() { m_Playing = true; }
-		public void Stop() { m_Playing = false; }
-		public void Clear() { m_Count = 0; }
+		public void Play() { }
+		public void Stop() { }
+		public void Clear() { }
 
 		public MainModule main { get { return new MainModule(this); } }
 		public ShapeModule shape { get { return new ShapeModule(this); } }
@@ -339,19 +325,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class Renderer : Component
-	{
-		public bool enabled = true;
-		public int sortingOrder;
-	}
-
-	public class SpriteRenderer : Renderer
+	public class SpriteRenderer : Component
 	{
 		public Sprite sprite;
-		public Color color = Color.white;
 	}
 
-	public class SpriteMask : Renderer
+	public class SpriteMask : Component
 	{
 		public Sprite sprite;
 	}
@@ -428,10 +407,7 @@ namespace UnityEngine.U2D
 
 namespace UnityEngine.Rendering
 {
-	public class SortingGroup : Behaviour
-	{
-		public int sortingOrder;
-	}
+	public class SortingGroup : Behaviour { }
 }
 
 namespace UnityEngine.Audio

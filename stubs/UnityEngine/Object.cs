@@ -15,7 +15,6 @@ namespace UnityEngine
 		[NonSerialized] string m_Name = "";
 
 		public virtual string name { get { return m_Name; } set { m_Name = value ?? ""; } }
-		public int GetInstanceID() { return m_InstanceID; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
 		public static bool operator ==(Object a, Object b)
@@ -60,8 +59,6 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type type) { return Runtime.FindObjects(type).FirstOrDefault(); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type type) { return Runtime.FindObjects(type).ToArray(); }
-		public static T[] FindObjectsOfType<T>() where T : Object { return Runtime.FindObjects(typeof(T)).Cast<T>().ToArray(); }
 	}
 
 	public sealed class GameObject : Object
@@ -89,13 +86,11 @@ namespace UnityEngine
 		public Transform transform { get { return m_Transform; } }
 		public GameObject gameObject { get { return this; } }
 		public string tag { get; set; } = "Untagged";
-		public int layer { get; set; }
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy
 		{
 			get { return m_ActiveSelf && !m_Destroyed && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy); }
 		}
-		public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
 
 		/// <summary>Prefabs the host builds as assets: never awake, never update.</summary>
 		internal bool IsAsset { get { return m_Transform.root.gameObject.m_IsAssetRoot; } }
@@ -116,8 +111,6 @@ namespace UnityEngine
 				if (wasLive) Runtime.OnHierarchyDeactivated(this);
 			}
 		}
-
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
@@ -142,8 +135,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T[] GetComponents<T>() { return m_Components.Where(c => !c.m_Destroyed).OfType<T>().ToArray(); }
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
@@ -169,11 +160,9 @@ namespace UnityEngine
 		}
 
 		public static GameObject Find(string name) { return Runtime.FindGameObject(name); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
+		public static GameObject FindGameObjectWithTag(string tag)
 		{
-			return Runtime.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+			return Runtime.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
 		}
 	}
 
@@ -185,17 +174,12 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.transform; } }
 		public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-		public bool CompareTag(string t) { return m_GameObject.tag == t; }
+		public string tag { get { return m_GameObject.tag; } }
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 	}
 
 	public class Behaviour : Component
@@ -223,7 +207,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) { return Runtime.StartCoroutine(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { Runtime.StopCoroutine(this, routine); }
 		public void StopCoroutine(Coroutine routine) { Runtime.StopCoroutine(this, routine); }
-		public void StopAllCoroutines() { Runtime.StopAllCoroutines(this); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -236,8 +219,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-		public HeaderAttribute(string header) { this.header = header; }
+		public HeaderAttribute(string header) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -59,8 +59,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; set; } = 540;
-		public static int height { get; set; } = 960;
+		public static int width { get { return 540; } }
+		public static int height { get { return 960; } }
 	}
 
 	/// <summary>
@@ -90,22 +90,13 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-		Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian,
-		Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian,
-		SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese,
-		ChineseSimplified, ChineseTraditional, Unknown,
-	}
-
-	public enum RuntimePlatform { Android = 11 }
+	/// <summary>The languages the game tells apart, with the engine's numbers.</summary>
+	public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
 
 	public static class Application
 	{
 		public static string version { get; set; } = "1.0.0";
 		public static string identifier { get; set; } = "com.example.game";
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
 		/// <summary>From LANG, as a device reports its language: ja, zh_CN, zh_TW, en, ...</summary>
 		public static SystemLanguage systemLanguage
@@ -117,15 +108,7 @@ namespace UnityEngine
 				if (lang.StartsWith("zh_tw") || lang.StartsWith("zh_hk") || lang.StartsWith("zh-tw") || lang.StartsWith("zh_hant")) return SystemLanguage.ChineseTraditional;
 				if (lang.StartsWith("zh")) return SystemLanguage.ChineseSimplified;
 				if (lang.StartsWith("en") || lang.Length == 0 || lang.StartsWith("c.") || lang == "c" || lang == "posix") return SystemLanguage.English;
-				string code = lang.Substring(0, Math.Min(2, lang.Length));
-				switch (code)
-				{
-					case "ko": return SystemLanguage.Korean;
-					case "fr": return SystemLanguage.French;
-					case "de": return SystemLanguage.German;
-					case "es": return SystemLanguage.Spanish;
-					default: return SystemLanguage.Unknown;
-				}
+				return SystemLanguage.Unknown;
 			}
 		}
 
@@ -145,7 +128,7 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Key/value settings kept in prefs.txt in the data folder, one "type key value" a line.</summary>
+	/// <summary>Int and float settings kept in prefs.txt in the data folder, one "type key value" a line.</summary>
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, object> s_Values;
@@ -166,12 +149,11 @@ namespace UnityEngine
 					{
 						foreach (string line in File.ReadAllLines(path))
 						{
-							string[] p = line.Split(new[] { '\t' }, 3);
+							string[] p = line.Split('\t');
 							if (p.Length < 3) continue;
-							string v = Uri.UnescapeDataString(p[2]);
-							if (p[0] == "i") s_Values[Uri.UnescapeDataString(p[1])] = int.Parse(v, CultureInfo.InvariantCulture);
-							else if (p[0] == "f") s_Values[Uri.UnescapeDataString(p[1])] = float.Parse(v, CultureInfo.InvariantCulture);
-							else s_Values[Uri.UnescapeDataString(p[1])] = v;
+							string key = Uri.UnescapeDataString(p[1]);
+							if (p[0] == "i") s_Values[key] = int.Parse(p[2], CultureInfo.InvariantCulture);
+							else s_Values[key] = float.Parse(p[2], CultureInfo.InvariantCulture);
 						}
 					}
 				}
@@ -189,27 +171,15 @@ namespace UnityEngine
 			object v;
 			return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
 		}
-		public static string GetString(string key, string defaultValue = "")
-		{
-			object v;
-			return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
-		}
 		public static void SetInt(string key, int value) { Values[key] = value; }
 		public static void SetFloat(string key, float value) { Values[key] = value; }
-		public static void SetString(string key, string value) { Values[key] = value ?? ""; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 
 		public static void Save()
 		{
-			var lines = Values.Select(p =>
-			{
-				string type = p.Value is int ? "i" : p.Value is float ? "f" : "s";
-				string v = p.Value is float ? ((float)p.Value).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(p.Value, CultureInfo.InvariantCulture);
-				return type + "\t" + Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(v);
-			});
-			File.WriteAllLines(FilePath, lines);
+			File.WriteAllLines(FilePath, Values.Select(p => (p.Value is int ? "i\t" : "f\t") + Uri.EscapeDataString(p.Key) + "\t"
+				+ (p.Value is float ? ((float)p.Value).ToString("R", CultureInfo.InvariantCulture) : ((int)p.Value).ToString(CultureInfo.InvariantCulture))));
 		}
 	}
 
@@ -226,7 +196,7 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
 	}
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Point, Bilinear }
 }
 
 namespace UnityEngine.SceneManagement

@@ -423,7 +423,6 @@ namespace UnityEngine
 			var go = new GameObject(src.name, src is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
 			var s = src.gameObject;
 			go.tag = s.tag;
-			go.layer = s.layer;
 			go.m_ActiveSelf = s.m_ActiveSelf;
 			map[s] = go;
 			map[src] = go.transform;
@@ -728,13 +727,6 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !m_Predicate(); } }
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return m_Predicate(); } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		public virtual bool isDone { get; internal set; }
@@ -749,8 +741,6 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 		public static float time { get { return s_Time; } }
-		public static float fixedTime { get { return s_FixedTime; } }
-		public static float unscaledTime { get { return s_Unscaled; } }
 		public static float realtimeSinceStartup { get { return s_Unscaled; } }
 		public static float unscaledDeltaTime { get { return s_Delta; } }
 		public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_Delta * timeScale; } }

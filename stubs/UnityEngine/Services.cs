@@ -168,35 +168,26 @@ namespace UnityEngine.Networking
 	{
 		internal byte[] m_Data = new byte[0];
 		public string text { get { return System.Text.Encoding.UTF8.GetString(m_Data); } }
-		public byte[] data { get { return m_Data; } }
 	}
 
-	public class UnityWebRequestAsyncOperation : AsyncOperation
-	{
-		public UnityWebRequest webRequest { get; internal set; }
-	}
+	public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
 	/// <summary>
-	/// SendWebRequest makes a real HTTP GET and waits for it, so the simulated clock does not run
-	/// on while the answer is on its way; the operation it returns is done. While the environment
-	/// variable GAME_NETWORK is "off" the device has no network and every request fails so.
+	/// SendWebRequest makes a real HTTP GET (10 s timeout) and waits for it, so the simulated clock
+	/// does not run on while the answer is on its way; the operation it returns is done. While the
+	/// environment variable GAME_NETWORK is "off" the device has no network and every request fails so.
 	/// </summary>
-	public class UnityWebRequest : IDisposable
+	public class UnityWebRequest
 	{
-		public string url { get; set; }
-		public string method { get; set; }
-		public long responseCode { get; private set; }
+		readonly string m_Url;
 		public string error { get; private set; }
 		public bool isNetworkError { get; private set; }
 		public bool isHttpError { get; private set; }
-		public bool isDone { get; private set; }
-		public int timeout { get; set; }
-		public DownloadHandler downloadHandler { get; set; }
+		public DownloadHandler downloadHandler { get; private set; }
 
-		public static UnityWebRequest Get(string uri)
-		{
-			return new UnityWebRequest { url = uri, method = "GET", downloadHandler = new DownloadHandler() };
-		}
+		UnityWebRequest(string url) { m_Url = url; downloadHandler = new DownloadHandler(); }
+
+		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri); }
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
@@ -204,9 +195,8 @@ namespace UnityEngine.Networking
 			{
 				if (Environment.GetEnvironmentVariable("GAME_NETWORK") == "off")
 					throw new WebException("Cannot resolve destination host", WebExceptionStatus.NameResolutionFailure);
-				var req = (HttpWebRequest)WebRequest.Create(url);
-				req.Method = method;
-				req.Timeout = timeout > 0 ? timeout * 1000 : 10000;
+				var req = (HttpWebRequest)WebRequest.Create(m_Url);
+				req.Timeout = 10000;
 				req.Proxy = null;
 				using (var resp = (HttpWebResponse)req.GetResponse())
 					Read(resp);
@@ -229,27 +219,23 @@ namespace UnityEngine.Networking
 				isNetworkError = true;
 				error = e.Message;
 			}
-			isDone = true;
-			return new UnityWebRequestAsyncOperation { webRequest = this, isDone = true };
+			return new UnityWebRequestAsyncOperation { isDone = true };
 		}
 
 		void Read(HttpWebResponse resp)
 		{
-			responseCode = (long)resp.StatusCode;
 			using (var s = resp.GetResponseStream())
 			using (var ms = new MemoryStream())
 			{
 				s.CopyTo(ms);
 				downloadHandler.m_Data = ms.ToArray();
 			}
-			if (responseCode >= 400)
+			if ((int)resp.StatusCode >= 400)
 			{
 				isHttpError = true;
-				error = "HTTP/1.1 " + responseCode + " " + resp.StatusDescription;
+				error = "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.StatusDescription;
 			}
 		}
-
-		public void Dispose() { }
 	}
 }
 
@@ -261,11 +247,6 @@ namespace UnityEngine.SocialPlatforms
 
 namespace UnityEngine.Assertions
 {
-	public static class Assert
-	{
-		public static void IsTrue(bool condition, string message = null)
-		{
-			if (!condition) throw new Exception("Assertion failed. " + message);
-		}
-	}
+	/// <summary>The namespace the game imports; nothing in it is called.</summary>
+	public static class Assert { }
 }

@@ -2,12 +2,11 @@
 // position, rotation and scale composed into world values; a RectTransform keeps anchors, pivot and
 // size as the engine does, with anchoredPosition tied to the local position.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[NonSerialized] internal Transform m_Parent;
 		[NonSerialized] internal readonly List<Transform> m_Children = new List<Transform>();
@@ -21,9 +20,7 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 		public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
-		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
-		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -57,8 +54,6 @@ namespace UnityEngine
 			list.Remove(this);
 			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
 		}
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		/// <summary>A child by name, or by a path of names separated by '/'.</summary>
 		public Transform Find(string n)
@@ -73,11 +68,6 @@ namespace UnityEngine
 				t = next;
 			}
 			return t;
-		}
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
-			return false;
 		}
 
 		public virtual Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
@@ -98,10 +88,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 v = localPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
@@ -113,9 +99,6 @@ namespace UnityEngine
 			v = Quaternion.Inverse(m_LocalRotation) * (v - localPosition);
 			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
 		}
-		public void Translate(Vector3 t) { localPosition += m_LocalRotation * t; }
-		public void Rotate(Vector3 euler) { localRotation = m_LocalRotation * Quaternion.Euler(euler); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 	}
 
 	/// <summary>
@@ -159,11 +142,6 @@ namespace UnityEngine
 			set { m_AnchoredPosition = (Vector2)value - AnchorReference; m_PositionZ = value.z; }
 		}
 		public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; } }
-		public Vector3 anchoredPosition3D
-		{
-			get { return new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_PositionZ); }
-			set { m_AnchoredPosition = value; m_PositionZ = value.z; }
-		}
 		public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
 		public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
 		public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
@@ -199,17 +177,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			int i = (int)axis;
-			Vector2 sd = m_SizeDelta;
-			float parentSize = i == 0 ? ParentSize.x : ParentSize.y;
-			float span = i == 0 ? m_AnchorMax.x - m_AnchorMin.x : m_AnchorMax.y - m_AnchorMin.y;
-			if (i == 0) sd.x = size - parentSize * span; else sd.y = size - parentSize * span;
-			m_SizeDelta = sd;
-		}
-		public enum Axis { Horizontal, Vertical }
-
 		/// <summary>World corners: bottom-left, top-left, top-right, bottom-right.</summary>
 		public void GetWorldCorners(Vector3[] corners)
 		{
@@ -218,14 +185,6 @@ namespace UnityEngine
 			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
 			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
 			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
-		}
-		public void GetLocalCorners(Vector3[] corners)
-		{
-			Rect r = rect;
-			corners[0] = new Vector3(r.xMin, r.yMin, 0);
-			corners[1] = new Vector3(r.xMin, r.yMax, 0);
-			corners[2] = new Vector3(r.xMax, r.yMax, 0);
-			corners[3] = new Vector3(r.xMax, r.yMin, 0);
 		}
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 	public class Canvas : Behaviour
 	{
 		public int sortingOrder;
-		public bool overrideSorting;
 	}
 
 	public class CanvasGroup : Behaviour
@@ -27,9 +26,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
-
 	/// <summary>
 	/// A call wired in the scene: a target object and a method, kept through Instantiate with the
 	/// target pointing at its clone.
@@ -43,15 +39,13 @@ namespace UnityEngine.Events
 
 	public abstract class UnityEventBase
 	{
-		public List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+		internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
 		/// <summary>Wires a method of a scene object, as the inspector does (the host's scene building).</summary>
 		public void AddPersistentListener(Object target, string methodName)
 		{
 			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
 		}
-
-		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
 
 		protected void InvokePersistent(object[] dynamicArgs)
 		{
@@ -74,29 +68,13 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
-		[NonSerialized] UnityAction m_Calls;
-		public void AddListener(UnityAction call) { m_Calls += call; }
-		public void RemoveListener(UnityAction call) { m_Calls -= call; }
-		public void RemoveAllListeners() { m_Calls = null; }
-		public void Invoke()
-		{
-			InvokePersistent(new object[0]);
-			m_Calls?.Invoke();
-		}
+		public void Invoke() { InvokePersistent(new object[0]); }
 	}
 
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		[NonSerialized] UnityAction<T0> m_Calls;
-		public void AddListener(UnityAction<T0> call) { m_Calls += call; }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls -= call; }
-		public void RemoveAllListeners() { m_Calls = null; }
-		public void Invoke(T0 arg0)
-		{
-			InvokePersistent(new object[] { arg0 });
-			m_Calls?.Invoke(arg0);
-		}
+		public void Invoke(T0 arg0) { InvokePersistent(new object[] { arg0 }); }
 	}
 }
 
@@ -120,8 +98,6 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData : BaseEventData
 	{
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public Vector2 position { get; set; }
-		public GameObject pointerPress { get; set; }
 	}
 
 	public interface IEventSystemHandler { }
@@ -136,7 +112,7 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current
 		{
-			get { return FindObjectsOfType<EventSystem>().FirstOrDefault(e => e.isActiveAndEnabled); }
+			get { return Runtime.FindObjects(typeof(EventSystem)).Cast<EventSystem>().FirstOrDefault(e => e.isActiveAndEnabled); }
 		}
 
 		/// <summary>
@@ -163,7 +139,7 @@ namespace UnityEngine.EventSystems
 		public static bool Click(GameObject go)
 		{
 			if (!CanClick(go)) return false;
-			var data = new PointerEventData(current) { pointerPress = go };
+			var data = new PointerEventData(current);
 			foreach (var h in go.GetComponents<IPointerEnterHandler>()) Safe(() => h.OnPointerEnter(data));
 			foreach (var h in go.GetComponents<IPointerDownHandler>()) Safe(() => h.OnPointerDown(data));
 			foreach (var h in go.GetComponents<IPointerUpHandler>()) Safe(() => h.OnPointerUp(data));
@@ -175,14 +151,14 @@ namespace UnityEngine.EventSystems
 		/// <summary>The pointer goes down on the object (the start of a slider's drag).</summary>
 		public static void Press(GameObject go)
 		{
-			var data = new PointerEventData(current) { pointerPress = go };
+			var data = new PointerEventData(current);
 			foreach (var h in go.GetComponents<IPointerDownHandler>()) Safe(() => h.OnPointerDown(data));
 		}
 
 		/// <summary>The pointer is released on the object (the end of a slider's drag).</summary>
 		public static void Release(GameObject go)
 		{
-			var data = new PointerEventData(current) { pointerPress = go };
+			var data = new PointerEventData(current);
 			foreach (var h in go.GetComponents<IPointerUpHandler>()) Safe(() => h.OnPointerUp(data));
 		}
 
@@ -203,7 +179,6 @@ namespace UnityEngine.UI
 		public Color highlightedColor;
 		public Color pressedColor;
 		public Color disabledColor;
-		public float colorMultiplier;
 		public float fadeDuration;
 
 		public static ColorBlock defaultColorBlock
@@ -216,78 +191,49 @@ namespace UnityEngine.UI
 					highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
 					pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f),
 					disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
-					colorMultiplier = 1f,
 					fadeDuration = 0.1f,
 				};
 			}
 		}
 	}
 
-	/// <summary>CrossFadeColor sets the colour the graphic fades to; it is reached at once.</summary>
 	public class Graphic : EventSystems.UIBehaviour
 	{
-		public Color m_Color = Color.white;
-		public bool raycastTarget = true;
-		[NonSerialized] Color m_CrossFade = Color.white;
+		internal Color m_Color = Color.white;
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-		/// <summary>The tint the last CrossFadeColor gave.</summary>
-		public Color canvasRendererColor { get { return m_CrossFade; } }
 
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-		{
-			m_CrossFade = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, m_CrossFade.a);
-		}
-		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-		{
-			m_CrossFade.a = alpha;
-		}
+		/// <summary>The engine fades the renderer's tint, not color; nothing is drawn here, so there is nothing to fade.</summary>
+		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { }
 	}
 
 	public class MaskableGraphic : Graphic { }
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-		public enum OriginHorizontal { Left, Right }
-		public enum OriginVertical { Bottom, Top }
+		public enum Type { Simple, Filled = 3 }
+		public enum FillMethod { Horizontal, Vertical }
 
 		public Sprite sprite;
 		public Type type = Type.Simple;
-		public FillMethod fillMethod = FillMethod.Radial360;
-		public float m_FillAmount = 1f;
+		public FillMethod fillMethod;
+		internal float m_FillAmount = 1f;
 		public int fillOrigin;
-		public bool preserveAspect;
 
 		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-		public void SetNativeSize()
-		{
-			if (sprite != null && rectTransform != null) rectTransform.sizeDelta = sprite.rect.size;
-		}
 	}
-
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture;
-	}
-
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
 	public class Text : MaskableGraphic
 	{
-		public string m_Text = "";
+		internal string m_Text = "";
 		public Font font;
 		public int fontSize = 14;
 		public FontStyle fontStyle = FontStyle.Normal;
-		public float lineSpacing = 1f;
-		public TextAnchor alignment = TextAnchor.UpperLeft;
 
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 
-		/// <summary>The lines the text would wrap to in its width, each a line of fontSize × lineSpacing.</summary>
+		/// <summary>The lines the text would wrap to in its width (a character as wide as fontSize), each fontSize high.</summary>
 		public float preferredHeight
 		{
 			get
@@ -295,24 +241,19 @@ namespace UnityEngine.UI
 				float width = rectTransform == null ? 0f : rectTransform.rect.width;
 				int perLine = width <= 0 ? int.MaxValue : Math.Max(1, (int)(width / Math.Max(1, fontSize)));
 				int lines = m_Text.Split('\n').Sum(l => Math.Max(1, (l.Length + perLine - 1) / perLine));
-				return lines * fontSize * lineSpacing;
+				return lines * fontSize;
 			}
-		}
-		public float preferredWidth
-		{
-			get { return m_Text.Split('\n').Max(l => l.Length) * fontSize; }
 		}
 	}
 
 	public class Selectable : EventSystems.UIBehaviour
 	{
-		public bool m_Interactable = true;
-		public ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+		internal bool m_Interactable = true;
+		internal ColorBlock m_Colors = ColorBlock.defaultColorBlock;
 		public Graphic targetGraphic;
 
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
-		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 
 		public virtual bool IsInteractable()
 		{
@@ -330,8 +271,8 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 
-		public ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+		internal ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+		public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
@@ -343,8 +284,9 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
-		public bool m_IsOn = true;
+		internal bool m_IsOn = true;
 		public ToggleEvent onValueChanged = new ToggleEvent();
+		/// <summary>The check mark, shown while the toggle is on.</summary>
 		public Graphic graphic;
 
 		public bool isOn
@@ -369,31 +311,25 @@ namespace UnityEngine.UI
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 
-		public float m_MinValue;
-		public float m_MaxValue = 1f;
-		public bool m_WholeNumbers;
-		public float m_Value;
-		public SliderEvent m_OnValueChanged = new SliderEvent();
+		internal float m_MinValue;
+		internal float m_MaxValue = 1f;
+		internal bool m_WholeNumbers;
+		internal float m_Value;
+		internal SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
-		public float value { get { return m_Value; } set { Set(value, true); } }
-		public float normalizedValue
-		{
-			get { return m_MaxValue == m_MinValue ? 0f : (m_Value - m_MinValue) / (m_MaxValue - m_MinValue); }
-			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-		}
-		public void SetValueWithoutNotify(float input) { Set(input, false); }
+		public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
+		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
+		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
+		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
+		public float value { get { return m_Value; } set { Set(value); } }
 
-		void Set(float input, bool send)
+		void Set(float input)
 		{
 			float v = Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
 			if (m_WholeNumbers) v = Mathf.Round(v);
 			if (v == m_Value) return;
 			m_Value = v;
-			if (send) m_OnValueChanged.Invoke(v);
+			m_OnValueChanged.Invoke(v);
 		}
 	}
 
@@ -402,22 +338,18 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class OptionData
 		{
-			public string m_Text;
-			public Sprite m_Image;
-			public OptionData() { }
-			public OptionData(string text) { m_Text = text; }
+			internal string m_Text;
 			public string text { get { return m_Text; } set { m_Text = value; } }
-			public Sprite image { get { return m_Image; } set { m_Image = value; } }
 		}
 		[Serializable] public class DropdownEvent : UnityEvent<int> { }
 
 		public Text captionText;
-		public List<OptionData> m_Options = new List<OptionData>();
-		public int m_Value;
-		public DropdownEvent m_OnValueChanged = new DropdownEvent();
+		internal List<OptionData> m_Options = new List<OptionData>();
+		internal int m_Value;
+		internal DropdownEvent m_OnValueChanged = new DropdownEvent();
 
 		public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
-		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } }
 		public int value
 		{
 			get { return m_Value; }
@@ -430,25 +362,19 @@ namespace UnityEngine.UI
 				m_OnValueChanged.Invoke(v);
 			}
 		}
-		public void RefreshShownValue()
+		void RefreshShownValue()
 		{
 			if (captionText != null) captionText.text = m_Value < m_Options.Count ? m_Options[m_Value].text : "";
 		}
-		public void AddOptions(List<string> list) { m_Options.AddRange(list.Select(s => new OptionData(s))); RefreshShownValue(); }
-		public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
 	}
 
 	public class InputField : Selectable
 	{
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
-		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 
 		public Text textComponent;
-		public Graphic placeholder;
-		public int characterLimit;
-		public string m_Text = "";
+		internal string m_Text = "";
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
-		public SubmitEvent onEndEdit = new SubmitEvent();
 
 		public string text
 		{
@@ -456,7 +382,6 @@ namespace UnityEngine.UI
 			set
 			{
 				string v = value ?? "";
-				if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
 				if (v == m_Text) return;
 				m_Text = v;
 				if (textComponent != null) textComponent.text = v;
@@ -505,47 +430,23 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class RectMask2D : EventSystems.UIBehaviour { }
-	public class Mask : EventSystems.UIBehaviour { public bool showMaskGraphic = true; }
-
 	[Serializable]
 	public class RectOffset
 	{
 		public int left, right, top, bottom;
-		public RectOffset() { }
-		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
 	}
 
 	public abstract class LayoutGroup : EventSystems.UIBehaviour
 	{
-		public RectOffset m_Padding = new RectOffset();
-		public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
+		internal RectOffset m_Padding = new RectOffset();
+		public RectOffset padding { get { return m_Padding; } }
 	}
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
-		public float m_Spacing;
-		public bool childControlHeight;
-		public bool childControlWidth;
-		public bool childForceExpandHeight = true;
-		public bool childForceExpandWidth = true;
-		public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
+		internal float m_Spacing;
+		public float spacing { get { return m_Spacing; } }
 	}
 
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-	public class ContentSizeFitter : EventSystems.UIBehaviour
-	{
-		public enum FitMode { Unconstrained, MinSize, PreferredSize }
-		public FitMode verticalFit;
-		public FitMode horizontalFit;
-	}
-
-	public class CanvasScaler : EventSystems.UIBehaviour
-	{
-		public Vector2 referenceResolution = new Vector2(540, 960);
-	}
 }
