@@ -1,8 +1,9 @@
 // The Battle scene, built as its scene file would hold it: BattleManager, BaseEnemy and
 // BulletManager on one object with the enemy scripts (src/Data/Enemy), the enemy with its
 // information, damage text and damage effect, the message box, the field with the laser template and
-// the hero, the hero's texts and the muteki toggle, the tutorial icons and the last battle's and
-// staff roll's objects, the header with its menu, and the stage clear, game over and review dialogs.
+// the hero, the hero's texts, the muteki toggle (it shows the invincibility), the tutorial icons, the
+// last battle's and staff roll's objects, the header with its menu, and the stage clear, game over
+// and review dialogs.
 // Layout (1 unit = 1 pixel, the canvas centred on the camera): the field is 260x150 below the
 // enemy; the hero starts 35 above its bottom edge.
 // The Title's stage select sets BaseEnemy.enemyNumber before it loads Battle; a run that starts in
@@ -21,12 +22,15 @@ static class BattleScene
 	public static void Build()
 	{
 		string[] args = Environment.GetCommandLineArgs();
-		if (first && args.Length > 2 && args[1] == "Battle")
+		if (first && args.Length > 1 && args[1] == "Battle")
 		{
 			SystemConfig.SetLanguage((MyTextLanguage)PlayerPrefs.GetInt("language", (int)SystemConfig.GetSystemLanguage()));
 			TextLocalize.CurrentLanguage = SystemConfig.GetLanguage();
-			BattleManager.Init();
-			BaseEnemy.enemyNumber = int.Parse(args[2]);
+			if (args.Length > 2)
+			{
+				BattleManager.Init();
+				BaseEnemy.enemyNumber = int.Parse(args[2]);
+			}
 		}
 		first = false;
 
@@ -138,7 +142,9 @@ static class BattleScene
 		var muteki = Kit.Go("MutekiToggle", root, typeof(Toggle)).GetComponent<Toggle>();
 		Kit.Place(muteki.gameObject, 30, 30, 0, -360);
 		muteki.isOn = false;
-		Kit.LangLabel("Label", muteki.gameObject, 22001);
+		muteki.interactable = false;
+		muteki.graphic = Kit.LangLabel("Checkmark", muteki.gameObject, 22001);
+		muteki.graphic.enabled = false;
 
 		var laser = Laser("Laser", battlefield.gameObject, pcPosition.transform, pcInfoShake);
 
