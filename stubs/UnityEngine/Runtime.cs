@@ -377,11 +377,11 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- instantiate
 
-		internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position = null, Quaternion? rotation = null)
+		/// <summary>Clones the original's whole object (the original is a GameObject or one of its components).</summary>
+		internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-			var srcGo = original as GameObject ?? (original as Component)?.gameObject;
-			if (srcGo == null) return CloneAsset(original);
+			var srcGo = original as GameObject ?? ((Component)original).gameObject;
 
 			var map = new Dictionary<object, object>();
 			bool oldLoading = s_Loading;
@@ -398,20 +398,15 @@ namespace UnityEngine
 					else if (pair.Key is Transform)
 						CopyTransform((Transform)pair.Key, (Transform)pair.Value);
 				}
-				if (parent != null)
+				Transform st = srcGo.transform;
+				Vector3 p = st.position;
+				Quaternion r = st.rotation;
+				clone.transform.SetParent(parent, false);
+				if (worldPositionStays)
 				{
-					if (worldPositionStays && position == null)
-					{
-						Transform st = srcGo.transform;
-						Vector3 p = st.position; Quaternion r = st.rotation;
-						clone.transform.SetParent(parent, false);
-						clone.transform.position = p;
-						clone.transform.rotation = r;
-					}
-					else clone.transform.SetParent(parent, false);
+					clone.transform.position = p;
+					clone.transform.rotation = r;
 				}
-				if (position != null) clone.transform.position = position.Value;
-				if (rotation != null) clone.transform.rotation = rotation.Value;
 			}
 			finally { s_Loading = oldLoading; }
 			if (!s_Loading && !s_BuildingAssets) OnHierarchyActivated(clone);
@@ -454,14 +449,6 @@ namespace UnityEngine
 			var rs = src as RectTransform;
 			var rd = dst as RectTransform;
 			if (rs != null && rd != null) CopyFields(rs, rd, null);
-		}
-
-		static Object CloneAsset(Object original)
-		{
-			var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-			CopyFields(original, copy, new Dictionary<object, object>());
-			copy.name = original.name + "(Clone)";
-			return copy;
 		}
 
 		/// <summary>
