@@ -276,16 +276,17 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Holds its modules' values; no particles are simulated or drawn, so Play, Stop and Clear have none to act on.</summary>
+	/// <summary>Holds its modules' values and whether it plays; no particles are made, so Clear has none to remove.</summary>
 	public class ParticleSystem : Component
 	{
 		internal Color m_StartColor = Color.white;
 		internal float m_Arc = 360f;
 		internal Vector3 m_ShapeRotation;
 		internal float m_RateOverTime = 10f;
+		[NonSerialized] internal bool m_Playing;
 
-		public void Play() { }
-		public void Stop() { }
+		public void Play() { m_Playing = true; }
+		public void Stop() { m_Playing = false; }
 		public void Clear() { }
 
 		public MainModule main { get { return new MainModule(this); } }

@@ -200,12 +200,17 @@ namespace UnityEngine.UI
 	public class Graphic : EventSystems.UIBehaviour
 	{
 		internal Color m_Color = Color.white;
+		/// <summary>The renderer's tint, which CrossFadeColor fades instead of color.</summary>
+		[NonSerialized] internal Color m_Tint = Color.white;
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
-		/// <summary>The engine fades the renderer's tint, not color; nothing is drawn here, so there is nothing to fade.</summary>
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { }
+		/// <summary>Nothing is drawn, so the tint is reached at once.</summary>
+		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
+		{
+			m_Tint = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, m_Tint.a);
+		}
 	}
 
 	public class MaskableGraphic : Graphic { }
