@@ -79,10 +79,11 @@ static class BattleScene
 		for (int i = 0; i < 2; i++) slashes[i] = Kit.Go("Slash" + i, effect, typeof(Image), typeof(Animator));
 		var needles = Kit.Go("Needles", effect, typeof(DamageNeedleParent));
 		var needle = Kit.Go("Needle", needles, typeof(Image), typeof(DamageNeedle));
-		Kit.Set(needle.GetComponent<DamageNeedle>(), "image", needle.GetComponent<Image>());
-		Kit.Set(needle.GetComponent<DamageNeedle>(), "alphaCurve", AnimationCurve.Linear(0, 0, 1, 1));
-		Kit.Set(needle.GetComponent<DamageNeedle>(), "scaleCurve", AnimationCurve.Linear(0, 0, 1, 1));
-		Kit.Set(needle.GetComponent<DamageNeedle>(), "stopCurve", AnimationCurve.Linear(0, 1, 1, 0));
+		var n = needle.GetComponent<DamageNeedle>();
+		Kit.Set(n, "image", needle.GetComponent<Image>());
+		Kit.Set(n, "alphaCurve", AnimationCurve.Linear(0, 0, 1, 1));
+		Kit.Set(n, "scaleCurve", AnimationCurve.Linear(0, 0, 1, 1));
+		Kit.Set(n, "stopCurve", AnimationCurve.Linear(0, 1, 1, 0));
 		needle.SetActive(false);
 		Kit.Set(needles.GetComponent<DamageNeedleParent>(), "needleChild", needle);
 		effect.AddComponent<EnemyDamageEffect>();
