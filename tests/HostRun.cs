@@ -27,6 +27,7 @@ public static class HostRun
 		};
 		psi.EnvironmentVariables["GAME_DATA_DIR"] = dataDir ?? NewDataDir();
 		psi.EnvironmentVariables["LANG"] = "en_US.UTF-8";
+		psi.EnvironmentVariables.Remove("GAME_NETWORK");
 		using (var p = Process.Start(psi))
 		{
 			p.ErrorDataReceived += (s, e) => { };

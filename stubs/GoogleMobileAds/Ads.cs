@@ -44,28 +44,28 @@ namespace GoogleMobileAds.Api
 
 	public class CustomNativeEventArgs : EventArgs { }
 
-	/// <summary>Runs the SDK's callbacks on the main thread in the next frame, as the plug-in's executor does.</summary>
-	class MobileAdsEventExecutor : MonoBehaviour
+	/// <summary>Load results wait here for the next frame, delivered by an object kept across scenes.</summary>
+	class AdEventQueue : MonoBehaviour
 	{
-		static MobileAdsEventExecutor s_Instance;
-		static readonly List<Action> s_Queue = new List<Action>();
+		static AdEventQueue s_Queue;
+		static readonly List<Action> s_Pending = new List<Action>();
 
-		public static void ExecuteInUpdate(Action action)
+		public static void NextFrame(Action result)
 		{
-			if (s_Instance == null)
+			if (s_Queue == null)
 			{
-				var go = new GameObject("MobileAdsMainThreadExecuter");
+				var go = new GameObject("AdEvents");
 				DontDestroyOnLoad(go);
-				s_Instance = go.AddComponent<MobileAdsEventExecutor>();
+				s_Queue = go.AddComponent<AdEventQueue>();
 			}
-			s_Queue.Add(action);
+			s_Pending.Add(result);
 		}
 
 		void Update()
 		{
-			var due = s_Queue.ToArray();
-			s_Queue.Clear();
-			foreach (var action in due) action();
+			var results = s_Pending.ToArray();
+			s_Pending.Clear();
+			foreach (var result in results) result();
 		}
 	}
 
@@ -87,7 +87,7 @@ namespace GoogleMobileAds.Api
 		{
 			m_Loaded = false;
 			bool online = Environment.GetEnvironmentVariable("GAME_NETWORK") != "off";
-			MobileAdsEventExecutor.ExecuteInUpdate(() =>
+			AdEventQueue.NextFrame(() =>
 			{
 				if (m_Destroyed) return;
 				if (!online)
