@@ -16,6 +16,22 @@ public class EngineCollection : ICollectionFixture<EngineCollection.DataFolder>
 		public DataFolder() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", HostRun.NewDataDir()); }
 	}
 
+	/// <summary>A new data folder holding the save the game's own SaveData writes after setup.</summary>
+	public static string SavedDataDir(Action<SaveData> setup)
+	{
+		string file = SaveData.GetSaveFilePath();
+		SaveData.Instance.Delete();
+		setup(SaveData.Instance);
+		SaveData.Instance.Save();
+		string save = File.ReadAllText(file);
+		SaveData.Instance.Delete();
+		string dir = HostRun.NewDataDir();
+		string copy = Path.Combine(dir, file.Substring(Application.persistentDataPath.Length).TrimStart('/'));
+		Directory.CreateDirectory(Path.GetDirectoryName(copy));
+		File.WriteAllText(copy, save);
+		return dir;
+	}
+
 	/// <summary>A data file under src/, as the scene's TextAsset.</summary>
 	public static TextAsset Data(string path) { return new TextAsset(File.ReadAllText(Path.Combine(Resources.Root, "..", path))); }
 

@@ -10,29 +10,17 @@ using Xunit;
 [Collection("Engine")]
 public class TitleTests
 {
-	static string s_Save;
-
 	/// <summary>
 	/// A new data folder whose save has the tutorial finished (enemy 0 unlocked and the flag set, as
-	/// the first Start and the tutorial battle leave it), written by the game's own SaveData.
+	/// the first Start and the tutorial battle leave it).
 	/// </summary>
 	internal static string TutorialFinished()
 	{
-		string file = SaveData.GetSaveFilePath();
-		if (s_Save == null)
+		return EngineCollection.SavedDataDir(save =>
 		{
-			SaveData.Instance.Delete();
-			SaveData.Instance.rush.SetUnlocked(0, true);
-			SaveData.Instance.main.SetFinishedTutorial();
-			SaveData.Instance.Save();
-			s_Save = File.ReadAllText(file);
-			SaveData.Instance.Delete();
-		}
-		string dir = HostRun.NewDataDir();
-		string copy = Path.Combine(dir, file.Substring(Application.persistentDataPath.Length).TrimStart('/'));
-		Directory.CreateDirectory(Path.GetDirectoryName(copy));
-		File.WriteAllText(copy, s_Save);
-		return dir;
+			save.rush.SetUnlocked(0, true);
+			save.main.SetFinishedTutorial();
+		});
 	}
 
 	[Fact]

@@ -6,10 +6,7 @@
 // and review dialogs.
 // Layout (1 unit = 1 pixel, the canvas centred on the camera): the field is 260x150 below the
 // enemy; the hero starts 35 above its bottom edge.
-// The Title's stage select sets BaseEnemy.enemyNumber before it loads Battle; a run that starts in
-// Battle takes that number from the argument after the scene's name (Player.exe Battle 1), with the
-// language chosen as the boot chooses it.
-using System;
+// The Title's stage select sets BaseEnemy.enemyNumber before it loads Battle.
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.U2D;
@@ -17,23 +14,8 @@ using UnityEngine.Rendering;
 
 static class BattleScene
 {
-	static bool first = true;
-
 	public static void Build()
 	{
-		string[] args = Environment.GetCommandLineArgs();
-		if (first && args.Length > 1 && args[1] == "Battle")
-		{
-			SystemConfig.SetLanguage((MyTextLanguage)PlayerPrefs.GetInt("language", (int)SystemConfig.GetSystemLanguage()));
-			TextLocalize.CurrentLanguage = SystemConfig.GetLanguage();
-			if (args.Length > 2)
-			{
-				BattleManager.Init();
-				BaseEnemy.enemyNumber = int.Parse(args[2]);
-			}
-		}
-		first = false;
-
 		var canvas = Common.Build();
 		var atlas = new SpriteAtlas();
 
