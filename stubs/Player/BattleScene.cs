@@ -316,13 +316,19 @@ static class BattleScene
 	}
 
 	/// <summary>The stage clear dialog: enemy image and name, clear and best turn, three stars; OK shares, Cancel goes back.</summary>
-	static GameObject StageClear(GameObject canvas, SpriteAtlas atlas)
+	/// <summary>A result screen: its dialog with the manager T, wired as the other menus are but with no header of its own.</summary>
+	static T ResultScreen<T>(string name, GameObject canvas) where T : ResultBase
 	{
-		var d = Kit.Dialog<DialogManager>("StageClear", canvas, 60);
-		var m = d.gameObject.AddComponent<StageClearManager>();
+		var m = Kit.Dialog<DialogManager>(name, canvas, 60).gameObject.AddComponent<T>();
 		Prefabs.WireMenuBase(m);
 		Kit.Set(m, "headerPrefab", null);
-		var body = Kit.Body(d);
+		return m;
+	}
+
+	static GameObject StageClear(GameObject canvas, SpriteAtlas atlas)
+	{
+		var m = ResultScreen<StageClearManager>("StageClear", canvas);
+		var body = Kit.Body(m);
 		Kit.LangLabel("ClearText", body, 22002);
 		Kit.Set(m, "starSprite", Sprite.Create("star"));
 		Kit.Set(m, "shadowStarSprite", Sprite.Create("star_shadow"));
@@ -334,18 +340,15 @@ static class BattleScene
 		Kit.Set(m, "enemyNameText", Kit.Label("EnemyName", body));
 		Kit.Set(m, "clearTurnText", Kit.Label("ClearTurn", body));
 		Kit.Set(m, "minTurnText", Kit.Label("BestTurn", body));
-		return d.gameObject;
+		return m.gameObject;
 	}
 
 	/// <summary>The game over dialog: revival (shown while an ad is loaded), retry, title (asks first) and share.</summary>
 	static GameObject GameOver(GameObject canvas)
 	{
-		var d = Kit.Dialog<DialogManager>("GameOver", canvas, 60);
-		d.transform.Find("MainDialog/ButtonLayout").gameObject.SetActive(false);
-		var m = d.gameObject.AddComponent<GameOverManager>();
-		Prefabs.WireMenuBase(m);
-		Kit.Set(m, "headerPrefab", null);
-		var body = Kit.Body(d);
+		var m = ResultScreen<GameOverManager>("GameOver", canvas);
+		m.transform.Find("MainDialog/ButtonLayout").gameObject.SetActive(false);
+		var body = Kit.Body(m);
 		Kit.LangLabel("GameOverText", body, 22003);
 		var revival = Prefabs.Button("RevivalButton", body, m, "OnButtonRevival", 22004);
 		revival.gameObject.SetActive(false);
@@ -353,21 +356,18 @@ static class BattleScene
 		Prefabs.Button("RetryButton", body, m, "OnButtonRetry", 21022);
 		Prefabs.Button("TitleButton", body, m, "OnButtonTitleShowDialog", 21023);
 		Prefabs.Button("ShareButton", body, m, "OnButtonTweet", 21025);
-		return d.gameObject;
+		return m.gameObject;
 	}
 
 	/// <summary>The review dialog after the ending: review, share, and Cancel back to the title.</summary>
 	static GameObject Review(GameObject canvas)
 	{
-		var d = Kit.Dialog<DialogManager>("Review", canvas, 60);
-		d.transform.Find("MainDialog/ButtonLayout/OKButton").gameObject.SetActive(false);
-		var m = d.gameObject.AddComponent<ReviewManager>();
-		Prefabs.WireMenuBase(m);
-		Kit.Set(m, "headerPrefab", null);
-		var body = Kit.Body(d);
+		var m = ResultScreen<ReviewManager>("Review", canvas);
+		m.transform.Find("MainDialog/ButtonLayout/OKButton").gameObject.SetActive(false);
+		var body = Kit.Body(m);
 		Kit.LangLabel("ReviewText", body, 22005);
 		Prefabs.Button("ReviewButton", body, m, "OnButtonReview", 22006);
 		Prefabs.Button("ShareButton", body, m, "OnButtonTweet", 21025);
-		return d.gameObject;
+		return m.gameObject;
 	}
 }
