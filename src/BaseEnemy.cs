@@ -975,6 +975,8 @@ public class BaseEnemy : DataBase
 
 								SaveData.Instance.rush.SetDefeatTurn(enemyNumber, BattleManager.turnCntStage+1,false);
 								SaveData.Instance.rush.SetMaxDamage(enemyNumber, BattleManager.maxDamage,false);
+								SaveData.Instance.main.playTurn += BattleManager.turnCntStage+1;
+								SaveData.Instance.main.totalDamage += BattleManager.totalDamage;
 
 								if (isTutorial == true)
 								{

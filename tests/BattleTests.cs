@@ -38,6 +38,9 @@ public class BattleTests
 		Assert.Matches("ad interstitial [^\n]*\nscene Title", output.Replace("\r", ""));
 
 		Assert.Contains("text StarNum: 6", HostRun.Play("Title", "wait 2\ntap StartButton\nwait 3\nshow", dir));
+		string profile = HostRun.Play("Title", "wait 4\ntap ProfileButton\nwait 1\nshow", dir);
+		Assert.Contains("text TotalTurn: 2", profile);
+		Assert.Matches("text TotalDamage: [1-9]", profile);
 	}
 
 	[Fact]

@@ -85,7 +85,7 @@ public class TitleTests
 		Assert.Contains("button DebugButton", output);
 		Assert.DoesNotContain("RetryButton", output);
 		Assert.Contains("url https://example.com/privacy\n", output);
-		Assert.Matches(@"share Playing the 1 HP Hero! Total turns 0 \S+ \|  \| \S+/cache/screenshot.png", output);
+		Assert.Matches(@"share Playing the 1 HP Hero! Enemies beaten 0 \S+ \|  \| \S+/cache/screenshot.png", output);
 		Assert.DoesNotContain("PrivacyButton", output.Substring(output.LastIndexOf("share ")));
 	}
 
