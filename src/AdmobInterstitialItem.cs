@@ -23,7 +23,7 @@ public class AdmobInterstitialItem
 #if UNITY_ANDROID || UNITY_IOS
     public AdmobInterstitialItem(string unitId, AdRequest adReq)
 #else
-    public AdmobInterstitialItem(string unitId, AdmobAds adReq)
+    public AdmobInterstitialItem(string unitId, GoogleMobileAds.Api.AdRequest adReq)
 #endif
     {
         this.unitId = unitId;
@@ -118,11 +118,14 @@ public class AdmobInterstitialItem
         interstitial.OnAdLoaded += _event;
     }
 
+#endif
+
     public void OnAdClosed(EventHandler<EventArgs> _event)
     {
+#if UNITY_ANDROID || UNITY_IOS
         interstitial.OnAdClosed += _event;
-    }
 #endif
+    }
 
     public void Show(bool isSaveLastTime = true)
     {
@@ -144,10 +147,12 @@ public class AdmobInterstitialItem
         return _isClosed;
     }
 
-#if UNITY_ANDROID || UNITY_IOS
     public bool IsLoaded()
     {
+#if UNITY_ANDROID || UNITY_IOS
         return interstitial.IsLoaded();
-    }
+#else
+        return false;
 #endif
+    }
 }

@@ -60,7 +60,7 @@ public class BaseParam : MonoBehaviour
     {
         if (_dict.ContainsKey(key))
         {
-            return float.Parse(_dict[key]);
+            return float.Parse(_dict[key], System.Globalization.CultureInfo.InvariantCulture);
         }
         return 0;
     }

@@ -136,10 +136,10 @@ public class BaseSaveDataPrefs : SaveDataSerializer, ISerializationCallbackRecei
 	{
 		if (D) { Debug.Log("BaseSaveDataPrefs : DeleteAll"); }
 		_paramDict.Clear();
-		// The emptied dictionary is packed at once, and clearing isLoaded stops SaveMemory from
-		// packing again until Load runs.
+		// The emptied dictionary is packed at once and counts as loaded, so SaveMemory packs what
+		// is set after the reset.
 		_param = SaveDataSerializer.Serialize(_paramDict);
-		isLoaded = false;
+		isLoaded = true;
 	}
 	public void DeleteKey(string key) { if (HasKey(key)) { _paramDict.Remove(key); } }
 	///****************************************

@@ -241,7 +241,9 @@ public class CsvReader
 		}
 		if (temp.Count > 0)
 		{
-			result = new int[temp.Count, temp [0].Length];
+			int width = 0;
+			foreach (int[] line in temp) { width = System.Math.Max (width, line.Length); }
+			result = new int[temp.Count, width];
 			for (int i = 0; i < temp.Count; i++)
 			{
 				for (int j = 0; j < temp [i].Length; j++)
@@ -257,7 +259,7 @@ public class CsvReader
 	{
 		if ((a as string) != string.Empty)
 		{
-			return float.Parse (a as string);
+			return float.Parse (a as string, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		return 0;
 		}

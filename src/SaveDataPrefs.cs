@@ -157,7 +157,7 @@ public class SaveDataPrefs : BaseSaveDataPrefs
 		}
 		if (!force)
 		{
-			var exist = GetMaxDamage(enemyId);
+			var exist = GetTotalDamage(enemyId);
 			if (0 < exist && exist > value) { return; }
 		}
 		_enemyDataDict[enemyId].totalDamage = value;

@@ -16,7 +16,7 @@ public class SaveDataSerializer
 		var bf = new BinaryFormatter();
 		var ms = new MemoryStream();
 		bf.Serialize(ms, obj);
-		return System.Convert.ToBase64String(ms.GetBuffer());
+		return System.Convert.ToBase64String(ms.ToArray());
 	}
 	protected static T Deserialize<T>(string str)
 	{

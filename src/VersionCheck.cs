@@ -170,10 +170,11 @@ public class VersionCheck : MonoBehaviour
       //  本処理
       string jsonurl = BaseParam.Instance.GetString("VERSION_CHECK_URL");
       var request = UnityWebRequest.Get(jsonurl);
+      distItem = null;
 
       yield return request.SendWebRequest();
 
-      // On a network or HTTP error nothing is parsed and distItem is not updated.
+      // On a network or HTTP error nothing is parsed and distItem stays null.
       if (request.isNetworkError || request.isHttpError)
       {
         if (D) Debug.Log("VersionCheck.CheckVersion -> " + request.error);
@@ -183,10 +184,18 @@ public class VersionCheck : MonoBehaviour
     	  // 成功
         if (D) Debug.Log("VersionCheck.CheckVersion -> " + request.downloadHandler.text);
         string test = request.downloadHandler.text;
-        VersionCheckDistribution vcd = JsonUtility.FromJson<VersionCheckDistribution>(test);
-        if (V) Debug.LogWarning("iOS Version -> " + vcd.iOS.version);
-		// Only the Android entry is compared; the iOS entry is just logged.
-		distItem = vcd.android;
+        try
+        {
+          VersionCheckDistribution vcd = JsonUtility.FromJson<VersionCheckDistribution>(test);
+          if (V) Debug.LogWarning("iOS Version -> " + vcd.iOS.version);
+          // Only the Android entry is compared; the iOS entry is just logged.
+          distItem = vcd.android;
+        }
+        catch (Exception e)
+        {
+          // A body that isn't the version JSON leaves distItem null, which reports ERROR.
+          if (D) Debug.Log("VersionCheck.CheckVersion -> " + e.Message);
+        }
 	  }
 	  
 	  if (distItem != null)

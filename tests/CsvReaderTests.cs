@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using Xunit;
 
 public class CsvReaderTests
@@ -28,5 +29,14 @@ public class CsvReaderTests
 		CsvReader.IntSplit(ref min, ref max, "3-7");
 		Assert.Equal(3, min);
 		Assert.Equal(7, max);
+	}
+
+	[Fact]
+	public void FloatReadsAPointWhateverTheCulture()
+	{
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try { Assert.Equal(0.5f, CsvReader.Float("0.5")); }
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 }

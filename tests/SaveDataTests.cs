@@ -45,6 +45,16 @@ public class SaveDataTests
 		Assert.Equal(0, SaveData.Instance.rush.GetDefeatTurn(1));
 		Assert.False(SaveData.Instance.rush.IsUnlocked(2));
 		Assert.Equal(0, SaveData.Instance.main.totalRetry);
+
+		// What is set after DeleteAll is saved too.
+		SaveData.Instance.rush.DeleteAll();
+		SaveData.Instance.main.DeleteAll();
+		SaveData.Instance.rush.SetDefeatTurn(2, 6);
+		SaveData.Instance.main.totalRetry = 5;
+		SaveData.Instance.Save();
+		Restart();
+		Assert.Equal(6, SaveData.Instance.rush.GetDefeatTurn(2));
+		Assert.Equal(5, SaveData.Instance.main.totalRetry);
 	}
 
 	[Fact]
