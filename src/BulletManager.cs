@@ -134,7 +134,7 @@ public class BulletManager : MonoBehaviour
         bullet.GetComponent<LaserManager>().SetDate(weight, length);
         bullet.GetComponent<RectTransform>().anchoredPosition = pos;
         int bulletDirAdd = 180;
-        float angle = Vector2.Angle(new Vector2(1.0f, 0.0f), movedir) + bulletDirAdd;
+        float angle = Vector2.Angle(new Vector2(1.0f, 0.0f), Vector2.up) + bulletDirAdd;
         bullet.transform.rotation = Quaternion.Euler(0.0f, 0.0f, angle);
         bullet.SetActive(true);
         bullet.transform.SetSiblingIndex(0);

@@ -92,6 +92,7 @@ public class DamageNeedle : MonoBehaviour
             transform.position += velocity * deltaTime * (transform.lossyScale.x / 2f) * stopCurve.Evaluate(eval);
 
             scaleValue = scaleCurve.Evaluate(1f - eval) * scaleRandValue;
+            transform.localScale = new Vector3(scaleValue, scaleValue, scaleValue);
 
             runningTime2 += deltaTime;
 

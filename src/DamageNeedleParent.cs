@@ -51,7 +51,7 @@ public class DamageNeedleParent : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (createChild > maxChild)
+        if (createChild >= maxChild)
         {
             return;
         }
@@ -78,18 +78,19 @@ public class DamageNeedleParent : MonoBehaviour
                 do
                 {
                     childDir = Random.Range(0, 8);
+                    exec = true;
 
                     for (int j = 0; childDirsLength > j; j++)
                     {
-                        if (childDir != oldChildDirs[j])
+                        if (childDir == oldChildDirs[j])
                         {
-                            oldChildDirs[1] = oldChildDirs[0];
-                            oldChildDirs[0] = childDir;
-                            exec = true;
+                            exec = false;
                             break;
                         }
                     }
                 } while (!exec);
+                oldChildDirs[1] = oldChildDirs[0];
+                oldChildDirs[0] = childDir;
 
                 childNeedleObj = Instantiate(needleChild, transform);
                 childNeedleObj.GetComponent<DamageNeedle>().directionOpt = childDir;

@@ -116,7 +116,7 @@ public class PlayerAnimation : MonoBehaviour {
         sword.enabled = false;
     }
     public bool Fin() {
-        return animeCnt * animeSP > temp.Length;
+        return animeCnt * animeSP * speedRate > temp.Length;
     }
     // Update is called once per frame
     private void LateUpdate() {

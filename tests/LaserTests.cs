@@ -46,6 +46,26 @@ public class LaserTests
 	}
 
 	[Fact]
+	public void BulletCreate2FiresVerticallyWhereverBulletCreateAimedBefore()
+	{
+		Runtime.Reset();
+		var field = new GameObject("BattleField", typeof(RectTransform));
+		((RectTransform)field.transform).sizeDelta = new Vector2(260, 150);
+		var laser = new GameObject("Laser", typeof(RectTransform), typeof(LaserManager));
+		laser.transform.SetParent(field.transform, false);
+		laser.SetActive(false);
+		var bullets = new GameObject("Battle").AddComponent<BulletManager>();
+		bullets.pc = new GameObject("PC", typeof(RectTransform));
+		bullets.laser = laser;
+		bullets.moverect = (RectTransform)field.transform;
+
+		bullets.BulletCreate(0, 0, 2);
+		Assert.Equal(0f, bullets.lasers[0].transform.eulerAngles.z, 3);
+		bullets.BulletCreate2(0, 100, 1, 0, 0);
+		Assert.Equal(270f, bullets.lasers[1].transform.eulerAngles.z, 3);
+	}
+
+	[Fact]
 	public void ClosestPtPointSegmentClampsToTheEnds()
 	{
 		float t = 0;
