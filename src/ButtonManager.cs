@@ -41,7 +41,7 @@ public class ButtonManager:MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
 
     void Update2()
     {
-        if(target.interactable && ! isAllColor
+        if(target.interactable
             && isInteractableOld != target.interactable
             )
         {
@@ -125,7 +125,12 @@ public class ButtonManager:MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
     }
     public void OnPointerUp(PointerEventData eventData)
     {
-        if(! target.interactable) return;
+        if(! target.interactable)
+        {
+            target.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+            isPress = false;
+            return;
+        }
         float fade = GetComponent<Button>().colors.fadeDuration;
         Color destColor = GetComponent<Button>().colors.normalColor;
         foreach(var graphic in Graphics)

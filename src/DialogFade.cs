@@ -41,7 +41,7 @@ public class DialogFade : BaseEffector
 	/// <summary>バックエフェクトの画像のCanvasGroup</summary>
 	protected CanvasGroup bgCanvasGrp;
 	/// <summary>現在セットされたCoroutine。次に呼ばれた時に、これを止めて、新しいCoroutineを入れ込む。</summary>
-	Coroutine coroutine;
+	protected Coroutine coroutine;
 	/// <summary>Coroutine実行中か？</summary>
 	bool isRunFade = false;
 	/// <summary>ダイアログがフェードに使用する時間</summary>

@@ -77,7 +77,10 @@ public class DialogManager : DialogFade
 	/// </summary>
 	public void OnDialogClose()
 	{
-		StartCoroutine(OnDialogCloseCoroutine());
+		if (coroutine != null)
+			StopCoroutine(coroutine);
+
+		coroutine = StartCoroutine(OnDialogCloseCoroutine());
 	}
 	
 	/// <summary>

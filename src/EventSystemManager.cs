@@ -38,6 +38,7 @@ public class EventSystemManager : MonoBehaviour
             if (senderList[i].Equals(null))
             {
                 senderList.RemoveAt(i);
+                i--;
             }
             else if (senderList[i].Equals(sender))
             {
@@ -61,6 +62,7 @@ public class EventSystemManager : MonoBehaviour
             if (senderList[i].Equals(null))
             {
                 senderList.RemoveAt(i);
+                i--;
             }
             else if (senderList[i].Equals(sender))
             {

@@ -70,13 +70,13 @@ public class ImageColorEffector : MonoBehaviour
 
             case ImageColorEffectType.Invisible:
                 Color c = mainImage.color;
-                c.a = 1;
+                c.a = 0;
                 mainImage.color = c;
                 break;
 
             case ImageColorEffectType.Visible:
                 Color d = mainImage.color;
-                d.a = 0;
+                d.a = 1;
                 mainImage.color = d;
                 break;
 

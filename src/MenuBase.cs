@@ -690,7 +690,11 @@ public class MenuBase : MonoBehaviour
 	protected string GetStoreUrl()
 	{
 		string url = string.Empty;
+#if UNITY_IOS
+		url = GetIOSStoreUrl();
+#else
 		url = GetAndroidStoreUrl();
+#endif
 		return url;
 	}
 

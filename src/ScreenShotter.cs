@@ -63,6 +63,8 @@ public static class ScreenShotter
 		// The texture isn't needed after encoding; a repeat Save is answered by the
 		// isSaveAfterCreated check instead.
 		UnityEngine.Object.Destroy(texRaw);
+		RenderTexture.active = null;
+		UnityEngine.Object.Destroy(rt);
 
 		if (D) { Debug.Log("=== スクリーンショット保存=>Save Path : " + path); }
 
@@ -70,7 +72,7 @@ public static class ScreenShotter
 		FileStream fileStream = null;
 		try
 		{
-			fileStream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write);
+			fileStream = new FileStream(path, FileMode.Create, FileAccess.Write);
 
 			// 書き込み
 			fileStream.Write(bytes, 0, bytes.Length);

@@ -20,7 +20,14 @@ public class SpriteAnimation : MonoBehaviour
 
     public void SetSprite(Sprite[] anime)
     {
-        GetComponent<SpriteRenderer>().sprite = anime[0];
+        if (isImage)
+        {
+            GetComponent<Image>().sprite = anime[0];
+        }
+        else
+        {
+            GetComponent<SpriteRenderer>().sprite = anime[0];
+        }
         sprite = new Sprite[anime.Length];
 
         for (int i = 0; i < anime.Length; i++)

@@ -40,6 +40,11 @@ public class EffectsTests
 		go.GetComponent<SpriteAnimation>().SetSprite(sprites);
 		Runtime.Run(0.45f);
 		Assert.Same(sprites[2], go.GetComponent<SpriteRenderer>().sprite);
+
+		var image = new GameObject("ImageEffect", typeof(Image), typeof(SpriteAnimation));
+		image.GetComponent<SpriteAnimation>().isImage = true;
+		image.GetComponent<SpriteAnimation>().SetSprite(sprites);
+		Assert.Same(sprites[0], image.GetComponent<Image>().sprite);
 	}
 
 	[Fact]

@@ -1,4 +1,6 @@
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -62,5 +64,93 @@ public class UiRulesTests
 		unlock.RegisterUnlockCheckedCallback(onChecked);
 		unlock.gameObject.SetActive(true);
 		Assert.Equal(1, checks);
+	}
+
+	[Fact]
+	public void ADialogClosedWhileOpeningEndsClosedWithoutOpenedAndInputComesBack()
+	{
+		Runtime.Reset();
+		var events = new GameObject("EventSystem", typeof(EventSystem), typeof(EventSystemManager)).GetComponent<EventSystem>();
+		var dialog = EngineCollection.Inactive<DialogManager>("Dialog");
+		var layer = new GameObject("Layer", typeof(CanvasGroup));
+		EngineCollection.Set(dialog, "bgObj", layer);
+		EngineCollection.Set(dialog, "dialogObj", layer);
+		var seen = new System.Collections.Generic.List<DialogManagerCallbackType>();
+		dialog.RegisterDialogCallback((sender, type) => seen.Add(type));
+		dialog.gameObject.SetActive(true);
+		Runtime.Run(0.5f);
+		dialog.OnDialogClose();
+		Runtime.Run(3f);
+		Assert.Equal(new[] { DialogManagerCallbackType.OPEN, DialogManagerCallbackType.CLOSED }, seen.ToArray());
+		Assert.False(dialog.gameObject.activeSelf);
+		Assert.True(events.enabled);
+	}
+
+	[Fact]
+	public void DestroyedSendersAreSkippedWithoutLosingTheNextOne()
+	{
+		Runtime.Reset();
+		var events = new GameObject("EventSystem", typeof(EventSystem), typeof(EventSystemManager)).GetComponent<EventSystem>();
+		var sender = new GameObject("Sender");
+		var gone = new GameObject("Gone");
+		EventSystemManager.Add(gone);
+		EventSystemManager.Add(sender);
+		Object.Destroy(gone);
+		Runtime.Step();
+		EventSystemManager.Remove(sender);
+		Assert.True(events.enabled);
+
+		gone = new GameObject("Gone");
+		EventSystemManager.Add(gone);
+		EventSystemManager.Add(sender);
+		Object.Destroy(gone);
+		Runtime.Step();
+		EventSystemManager.Add(sender);
+		EventSystemManager.Remove(sender);
+		Assert.True(events.enabled);
+	}
+
+	[Fact]
+	public void AButtonEnabledAgainGetsItsNormalColourBack()
+	{
+		Runtime.Reset();
+		var go = new GameObject("Button", typeof(Image), typeof(Button), typeof(ButtonManager));
+		var button = go.GetComponent<Button>();
+		var tint = typeof(Graphic).GetField("m_Tint", BindingFlags.Instance | BindingFlags.NonPublic);
+		Runtime.Step();
+		button.interactable = false;
+		Runtime.Step();
+		Assert.Equal(button.colors.disabledColor, tint.GetValue(go.GetComponent<Image>()));
+		button.interactable = true;
+		Runtime.Step();
+		Assert.Equal(button.colors.normalColor, tint.GetValue(go.GetComponent<Image>()));
+	}
+
+	[Fact]
+	public void ALicenceEntryIsAsWideAsItsWiderText()
+	{
+		Runtime.Reset();
+		var entry = new GameObject("LicenseItem", typeof(RectTransform), typeof(VerticalLayoutGroup));
+		entry.SetActive(false);
+		var item = entry.AddComponent<LicenseItem>();
+		foreach (string field in new[] { "nameText", "bodyText" })
+		{
+			var text = new GameObject(field, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
+			text.rectTransform.sizeDelta = new Vector2(400, 0);
+			EngineCollection.Set(item, field, text);
+		}
+		item.gameObject.SetActive(true);
+		Runtime.Step();
+		Assert.Equal(400f, ((RectTransform)item.transform).sizeDelta.x);
+	}
+
+	[Fact]
+	public void AScreenshotSaveLeavesNoRenderTargetActive()
+	{
+		Runtime.Reset();
+		var capture = ScreenShotter.CreateCoroutine(true);
+		while (capture.MoveNext()) { }
+		Assert.NotNull(ScreenShotter.Save());
+		Assert.Null(RenderTexture.active);
 	}
 }
