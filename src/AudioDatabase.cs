@@ -58,7 +58,7 @@ public static class AudioDataBase
 
             if (lv2Array.Length < 2)
             {
-                return;
+                continue;
             }
 
             string key = lv2Array[0];

@@ -261,6 +261,7 @@ public class AudioManager : MonoBehaviour
         introAudioSource.PlayScheduled(AudioSettings.dspTime);
         bgmAudioSource.PlayScheduled(AudioSettings.dspTime + ((float)introAudioSource.clip.samples / introAudioSource.clip.frequency));
 
+        baseBgmVol = basevol;
         bgmFadeRate = 1;
     }
 
@@ -655,7 +656,7 @@ public class AudioManager : MonoBehaviour
                 return i;
             }
 
-            loadingPriority = AudioDataBase.GetPriority(source.name);
+            loadingPriority = AudioDataBase.GetPriority(source.clip.name);
             if (D2) Logger.Log("[AM] [" + source.name + "]PlayingPri: " + priority + " LoadingPri: " + loadingPriority);
 
             //優先度以下の音は無視
@@ -713,13 +714,13 @@ public class AudioManager : MonoBehaviour
             if (D) Logger.Log("[AM] [SE:" + name + "] Load. Path:" + path);
 
             clip = (AudioClip)Resources.Load(path);
-            clip.name = name;
 
             if (clip == null)
             {
                 if (D) Logger.Log("[AM] [SE:" + name + "] Not found. Path:" + path);
                 throw new Exception("AudioClip is null");
             }
+            clip.name = name;
 
             //新規登録
             cacheClips.Add(name, clip);    //キャッシュに追加
@@ -780,10 +781,8 @@ public class AudioManager : MonoBehaviour
 
     public string GetNameSE(int id, SoundPlayType type)
     {
-        if (type == SoundPlayType.Enviroment)
-            return envSESources[id].name;
-        else
-            return sysSESources[id].name;
+        AudioSource source = GetSEAudioSource(type, id);
+        return source.clip == null ? string.Empty : source.clip.name;
     }
 
     public SoundPlayType GetTypeSE(string name)
@@ -828,6 +827,7 @@ public class AudioManager : MonoBehaviour
             bgmAudioSource.UnPause();
         }
 
+        boolPauseIntro = false;
         boolPauseBGM = false;
     }
 
@@ -987,6 +987,7 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public void SetMuteBGM(bool f)
     {
+        introAudioSource.mute = f;
         bgmAudioSource.mute = f;
     }
 
@@ -1041,13 +1042,13 @@ public class AudioManager : MonoBehaviour
             case SoundPlayType.Enviroment:
                 for (int i = 0; maxEnvSE > i; i++)
                 {
-                    if (envSESources[i].name == name) envSESources[i].pitch = pitch;
+                    if (envSESources[i].isPlaying && envSESources[i].clip.name == name) envSESources[i].pitch = pitch;
                 }
                 break;
             case SoundPlayType.System:
                 for (int i = 0; maxSysSE > i; i++)
                 {
-                    if (sysSESources[i].name == name) sysSESources[i].pitch = pitch;
+                    if (sysSESources[i].isPlaying && sysSESources[i].clip.name == name) sysSESources[i].pitch = pitch;
                 }
                 break;
         }
@@ -1085,6 +1086,11 @@ public class AudioManager : MonoBehaviour
     private void InitSE(int envSE, int sysSE)
     {
         OnStopAllSE();
+        if (envSESources != null)
+        {
+            foreach (AudioSource source in envSESources) Destroy(source);
+            foreach (AudioSource source in sysSESources) Destroy(source);
+        }
 
         maxEnvSE = envSE;
         maxSysSE = sysSE;

@@ -57,4 +57,52 @@ public class SettingsTests
 		Assert.Equal(SoundReplaceOrder.Old, AudioDataBase.GetReplaceOrder("unknown"));
 		AudioDataBase.Init(EngineCollection.Data("Data/SE.csv"));
 	}
+
+	static AudioManager NewAudioManager(TextAsset table)
+	{
+		Runtime.Reset();
+		var audio = EngineCollection.Inactive<AudioManager>("AudioManager");
+		EngineCollection.Set(audio, "csvTextAsset", table);
+		return audio;
+	}
+
+	[Fact]
+	public void SoundEffectsAreFoundByTheirClipNames()
+	{
+		var audio = NewAudioManager(new TextAsset("move,5,1,100,0,0\nescape,5,1,500,0,0\n"));
+		audio.maxEnvSE = 2;
+		audio.gameObject.SetActive(true);
+		try
+		{
+			audio.OnPlaySE("move", 1, 1, false, true);
+			audio.OnPlaySE("move", 1, 1, false, true);
+			int id = audio.OnPlaySE("escape");
+			Assert.NotEqual(-1, id);
+			Assert.Equal("escape", audio.GetNameSE(id, SoundPlayType.Enviroment));
+			audio.SetPitchSE("escape", 2f);
+			Assert.Equal(2f, audio.gameObject.GetComponents<AudioSource>()[2 + id].pitch);
+		}
+		finally { AudioDataBase.Init(EngineCollection.Data("Data/SE.csv")); }
+	}
+
+	[Fact]
+	public void MusicWithAnIntroKeepsItsVolumeAndItsPlaceAcrossPauses()
+	{
+		var audio = NewAudioManager(EngineCollection.Data("Data/SE.csv"));
+		audio.gameObject.SetActive(true);
+		var bgm = audio.gameObject.GetComponents<AudioSource>()[0];
+		audio.OnPlayBGM("battle0", 0.5f);
+		audio.OnPlayBGMWithIntro("OP", "battle1");
+		audio.SetVolumeBGM(1f);
+		Assert.Equal(1f, bgm.volume);
+
+		Runtime.Run(0.5f);
+		audio.OnPauseBGM();
+		audio.OnResumeBGM();
+		Runtime.Run(0.8f);
+		audio.OnPauseBGM();
+		Runtime.Run(0.5f);
+		audio.OnResumeBGM();
+		Assert.InRange(bgm.time, 0.25f, 0.35f);
+	}
 }
