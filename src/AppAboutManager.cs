@@ -14,7 +14,7 @@ public class AppAboutManager : MonoBehaviour {
 
 	private void Awake() {
 		if (licenseDialogObj == null) {
-			licenseDialogObj = Instantiate(licenseDialogPrefab, transform.parent.transform) as GameObject;
+			licenseDialogObj = Instantiate(licenseDialogPrefab, transform.parent.transform);
 		}
 		Hp1HeroDialogManager dm = GetComponent<Hp1HeroDialogManager>();
 		dm.RegisterDialogCallback(OnButtonCallback);

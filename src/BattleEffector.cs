@@ -90,7 +90,7 @@ public class BattleEffector : BaseEffector {
             int max = 50;
 
             for (int b = 0; max > b; b++) {
-                GameObject obj = Instantiate(heartModel, heartParent) as GameObject;
+                GameObject obj = Instantiate(heartModel, heartParent);
                 {
                     float minx = GetComponent<RectTransform>().rect.x;
                     float miny = GetComponent<RectTransform>().rect.y;

@@ -682,7 +682,7 @@ public class BattleManager : MonoBehaviour {
 
     void NewAfterimage()
 	{
-		GameObject pc = (GameObject)Instantiate(this.pc, pcparent, true);
+		GameObject pc = Instantiate(this.pc, pcparent, true);
 		afterimage.Add(pc);
 		afterimagetime.Add(afterimageLife);
 		pc.transform.SetSiblingIndex(0);

@@ -17,7 +17,7 @@ public class DebugManager : MonoBehaviour {
 
     void Awake(){
 		for(int i = 0; i < enemyTextures.Length; i++) {
-			GameObject obj = Instantiate(item, scrollRect.content.transform) as GameObject;
+			GameObject obj = Instantiate(item, scrollRect.content.transform);
 			DebugEnemyButtonItem debi = obj.GetComponent<DebugEnemyButtonItem>();
 			debi.SetImage(enemyTextures[i]);
 			debi.SetColor(Color.white);

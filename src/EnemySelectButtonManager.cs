@@ -23,15 +23,15 @@ public class EnemySelectButtonManager : MonoBehaviour {
 
     private void Awake() {
         if (battleEffectPrefab != null && battleEffectObject == null) {
-            battleEffectObject = Instantiate(battleEffectPrefab, GameObject.Find("BaseCanvas").transform, false) as GameObject;
+            battleEffectObject = Instantiate(battleEffectPrefab, GameObject.Find("BaseCanvas").transform, false);
         }
         if (lockDialogPrefab != null && lockDialogObject == null) {
-            lockDialogObject = Instantiate(lockDialogPrefab, GameObject.Find("BaseCanvas").transform, false) as GameObject;
+            lockDialogObject = Instantiate(lockDialogPrefab, GameObject.Find("BaseCanvas").transform, false);
         }
         int i;
         for(i = 0; i < StarCalc.MAX_STAR / 3; i++) {
                 int id = i;
-                enemyObj[i] = (GameObject)Instantiate(enemyPanelPrefab, scrollRect.content.transform);
+                enemyObj[i] = Instantiate(enemyPanelPrefab, scrollRect.content.transform);
                 EnemyButtonItem eba = enemyObj[i].GetComponent<EnemyButtonItem>();
                 bool isUnLock = SaveData.Instance.rush.IsUnlocked(id);
                 if (isUnLock) {
@@ -52,7 +52,7 @@ public class EnemySelectButtonManager : MonoBehaviour {
         if (isEnd) {
             // デルムを倒していたら追加表示
             i = StarCalc.MAX_STAR / 3;
-            enemyObj[i] = (GameObject)Instantiate(enemyPanelPrefab, scrollRect.content.transform);
+            enemyObj[i] = Instantiate(enemyPanelPrefab, scrollRect.content.transform);
             EnemyButtonItem eba = enemyObj[i].GetComponent<EnemyButtonItem>();
             eba.SetImage(enemyTextures[i - 1]);
             eba.SetColor(whiteColor);

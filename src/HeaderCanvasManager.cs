@@ -33,7 +33,7 @@ public class HeaderCanvasManager : MonoBehaviour {
 			if (targetParent == null) {
 				targetParent = transform.parent.transform;
 			}
-			menuDialogObject = Instantiate(menuDialogPrefab, targetParent) as GameObject;
+			menuDialogObject = Instantiate(menuDialogPrefab, targetParent);
 			menuDialogObject.SetActive(false);			
 		}
 		eventSystem = Object.FindObjectOfType<EventSystem>();

@@ -56,7 +56,7 @@ public class LicenseManager : MonoBehaviour
             str = str.Replace("\n", string.Empty);    // 全ての \n をカラに置き換え
 
             LicenseJson title = JsonUtility.FromJson<LicenseJson>(str);
-            GameObject element = Instantiate(elementObj, scrollRect.content.transform) as GameObject;
+            GameObject element = Instantiate(elementObj, scrollRect.content.transform);
 
             LicenseItem item = element.GetComponent<LicenseItem>();
             item.SetTitle( title.title );

@@ -112,28 +112,28 @@ public class MenuBase : MonoBehaviour
 		if( D ) UnityEngine.Debug.Log( "[MenuBase] Awake()" );
 
 		// タイトル確認ダイアログ生成
-		titleNoticeObject = Instantiate( titleNoticePrefab, transform ) as GameObject;
+		titleNoticeObject = Instantiate( titleNoticePrefab, transform );
 
 
 		// リトライ確認ダイアログ生成
-		retryNoticeObject = Instantiate( titleNoticePrefab, transform ) as GameObject;
+		retryNoticeObject = Instantiate( titleNoticePrefab, transform );
 
 		// バトルエフェクト生成
 		if( battleEffectPrefab != null )
 		{
-			battleEffectObject = Instantiate( battleEffectPrefab, transform.parent.transform ) as GameObject;
+			battleEffectObject = Instantiate( battleEffectPrefab, transform.parent.transform );
 		}
 		
 		// フェードアウト用の黒塗り生成	
 		if( blackOutImagePrefab != null )
 		{
-			blackOutImageObject = Instantiate( blackOutImagePrefab, transform.parent.transform ) as GameObject;
+			blackOutImageObject = Instantiate( blackOutImagePrefab, transform.parent.transform );
 		}
 
 		// 広告ローディング生成
 		if( adLoadingPrefab != null )
 		{
-			adLoadingObject = Instantiate( adLoadingPrefab, transform ) as GameObject;
+			adLoadingObject = Instantiate( adLoadingPrefab, transform );
 			adLoadingObject.name = adLoadingPrefab.name;
 			adLoadingDialogObject = adLoadingObject.transform.Find( "MainDialog" ).gameObject;
 			adLoadingObject.GetComponent<DialogManager>().RegisterDialogCallback( OnButtonAdsCancel );
@@ -142,19 +142,19 @@ public class MenuBase : MonoBehaviour
 		// アンロックチェック生成
 		if( unlockCheckPrefab != null )
 		{
-			unlockCheckObject = Instantiate( unlockCheckPrefab, transform.parent.transform ) as GameObject;
+			unlockCheckObject = Instantiate( unlockCheckPrefab, transform.parent.transform );
 		}
 
 		// ヘッダー生成
 		if( headerPrefab != null )
 		{
-			headerObject = Instantiate( headerPrefab, transform.parent.transform ) as GameObject;
+			headerObject = Instantiate( headerPrefab, transform.parent.transform );
 		}
 		
 		// ステージ選択生成
 		if( stageSelectPrefab != null )
 		{
-			stageSelectObject = Instantiate( stageSelectPrefab, transform.parent.transform ) as GameObject;
+			stageSelectObject = Instantiate( stageSelectPrefab, transform.parent.transform );
 		}
 
 		titleNoticeObject.GetComponent<DialogManager>().RegisterDialogCallback( OnTitleNoticeCallback );

@@ -62,7 +62,7 @@ public class MenuManager : MenuBase
 	{
 		base.Awake();
 		// コンフィグ生成
-		configObject = Instantiate( configObjectPrefab, transform ) as GameObject;
+		configObject = Instantiate( configObjectPrefab, transform );
 		// Dialogコールバック
 		GetComponent<DialogManager>().RegisterDialogCallback( OnDialogButton );
 	}
@@ -235,7 +235,7 @@ public class MenuManager : MenuBase
 		if( debugObj == null )
 		{
 			// デバッグオブジェクト生成
-			debugObj = Instantiate( debugObjectPrefab, transform ) as GameObject;
+			debugObj = Instantiate( debugObjectPrefab, transform );
 		}
 		debugObj.SetActive( true );
 	}

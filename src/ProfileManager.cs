@@ -35,7 +35,7 @@ public class ProfileManager : MonoBehaviour
         {
             // Created once per instance and reused on every OK press; until then it keeps whatever
             // active state the prefab has.
-            appAboutDialogObj = Instantiate(appAboutDialogPrefab, transform.parent.transform) as GameObject;
+            appAboutDialogObj = Instantiate(appAboutDialogPrefab, transform.parent.transform);
         }
     }
 

@@ -161,7 +161,7 @@ public class StageClearManager : ResultBase {
 	}
 	protected IEnumerator StartUnlockCheck(bool isFadeBGM = true) {
 
-		GameObject blackOutImageObject = Instantiate(blackOutImagePrefab, transform.parent.transform) as GameObject;
+		GameObject blackOutImageObject = Instantiate(blackOutImagePrefab, transform.parent.transform);
 		blackOutImageObject.SetActive(true);
 
 		ImageColorEffector imgEff = blackOutImageObject.GetComponent<ImageColorEffector>();
