@@ -433,7 +433,6 @@ public class BaseEnemy : DataBase
 	bool isGameOverStop;
 	bool isAnimeStop;
 	float animeCnt;
-	static Dictionary<string, int> ec;
 
 	public bool CheckTutorial()
 	{
@@ -800,910 +799,856 @@ public class BaseEnemy : DataBase
 			}
 
 			isNext = false;
-			string v = data[index].func;
-			if (v != null)
+			switch (data[index].func)
 			{
+				case "@turn_pc":
+					//@turn_pc ターン変更
+					//自機のアニメーション
 
-				if (ec == null)
-				{
-					ec = new Dictionary<string, int>(40){
-					{"@turn_pc",0},
-					{"@flash",1},
-					{"@wait_swipe",2},
-					{"@wait_approach",3},
-					{"@icon1",4},
-					{"@icon2",5},
-					{"@icon3",6},
-					{"@ctrl_start",7},
-					{"@pitch_no",8},
-					{"@pitch_yes",9},
-					{"@tutorial",10},
-					{"@boss_in",11},
-					{"@wait_death",12},
-					{"@wait",13},
-					{"@boss_out",14},
-					{"@boss_out2",15},
-					{"@endroll",16},
-					{"@lastrun",17},
-					{"@bgm_death",18},
-					{"@sosei",19},
-					{"@puru",20},
-					{"@stop",21},
-					{"@staff_logo_start",22},
-					{"@staff_logo_end",23},
-					{"@sound_p",24},
-					{"@sound_p2",25},
-					{"@staff_start",26},
-					{"@staff_end",27},
-					{"@graphic",28},
-					{"@muteki",29},
-					{"@hp",30},
-					{"@pause_yokoku",31},
-					{"@name",32},
-					{"@message",33},
-					{"@jump",34},
-					{"@jump_if",35},
-					{"@jump_if2",36},
-					{"@jump_if3",37},
-					{"@attack",38},
-					{"@attack_front",39},
-				};
-				}
-				int edV;
-				if (ec.TryGetValue(v, out edV))
-				{
-					switch (edV)
+					while (GetComponent<BulletManager>().lasers.Count > 0)
 					{
-						case 0:
-							//@turn_pc ターン変更
-							//自機のアニメーション
+						yield return null;
+					}
 
-							while (GetComponent<BulletManager>().lasers.Count > 0)
-							{
-								yield return null;
-							}
+					yield return new WaitForSeconds(1.4f);
+					BattleManager.main.muteki.isOn = false;
 
-							yield return new WaitForSeconds(1.4f);
-							BattleManager.main.muteki.isOn = false;
+					BattleManager.main.isMutekiBreak = true;
+					yield return null;
 
-							BattleManager.main.isMutekiBreak = true;
-							yield return null;
+					string textPlayerAttack = BaseText.data[11203].text.GetText();
+					messageID = 11203;
+					MessageUpdate();
 
-							string textPlayerAttack = BaseText.data[11203].text.GetText();
-							messageID = 11203;
-							MessageUpdate();
+					yield return new WaitForSeconds(1f);
 
-							yield return new WaitForSeconds(1f);
+					AudioManager.Instance.OnPlaySE("Turn_player");
+					BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.flash);
 
-							AudioManager.Instance.OnPlaySE("Turn_player");
-							BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.flash);
-
-							while (true)
-							{
-								if (BattleManager.main.pc.GetComponent<PlayerAnimation>().Fin())
-								{
-									break;
-								}
-								yield return null;
-							}
-
-							enemyDamageEffectObj.SetActive(true);
-							AudioManager.Instance.OnPlaySE("Hit_player_atk");
-
-							BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.attack);
-
-							while (true)
-							{
-								if (BattleManager.main.pc.GetComponent<PlayerAnimation>().Fin())
-								{
-									break;
-								}
-								yield return null;
-							}
-							BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.walk);
-
-							int damageTarget = BattleManager.main.GetPower();
-
-							BattleManager.main.AddTotalPowerSub();
-
-							int truehp = hpnow - damageTarget;
-							if (truehp < 0)
-							{
-								truehp = 0;
-							}
-
-							int cutnum = damageTarget;
-							if (cutnum > 20) cutnum = 20;
-
-							float hpsub = hpnow;
-							int hp2 = 0;
-							if (truehp > 0)
-							{
-								hp2 = (int)((float)truehp / (float)hpmax * 100);
-								if (hp2 <= 0) hp2 = 1;
-							}
-
-							if (hp2 > 30)
-							{
-								enemyImage.GetComponent<ShakeTransform>().Shake(1f, 15f, false);
-								enemyInfo.GetComponent<ShakeTransform>().Shake(1f, 15f, false);
-								enemyDamage.GetComponent<ShakeTransform>().Shake(1f, 15f, false);
-							}
-							else
-							{
-								enemyImage.GetComponent<ShakeTransform>().Shake(1.6f, 20f, false);
-								enemyInfo.GetComponent<ShakeTransform>().Shake(1.6f, 20f, false);
-								enemyDamage.GetComponent<ShakeTransform>().Shake(1.6f, 20f, false);
-							}
-
-							yield return new WaitForSeconds(0.5f);
-
-							enemyDamage.enabled = true;
-							float damage = 0;
-							enemyDamage.text = "" + damage;
-
-							isAnimeStop = true;
-
-							enemyImage.sprite = GetSprite("enemy_" + (gid * 7 + 2));
-
-							StartCoroutine(TextAnime(enemyDamage));
-
-							for (int i = 0; i < cutnum; i++)
-							{
-								BattleManager.main.PowerDown((int)((float)damageTarget / (float)cutnum));
-								damage += (int)((float)damageTarget / (float)cutnum);
-								if (damage > damageTarget) damage = damageTarget;
-								enemyDamage.text = "" + (int)damage;
-								hpsub -= (float)damageTarget / (float)cutnum;
-								if (hpsub < 0) hpsub = 0;
-								hpSlider.value = hpsub;
-
-								yield return new WaitForSeconds(0.03f);
-							}
-
-							BattleManager.main.PowerInit();
-
-							enemyDamage.text = "" + damageTarget;
-							hpnow = truehp;
-							hpSlider.value = hpnow;
-
-							if (hpnow <= 0)
-							{
-								BattleManager.main.AddTotalPower();
-
-								print("勝利");
-
-								SaveData.Instance.rush.SetDefeatTurn(enemyNumber, BattleManager.turnCntStage+1,false);
-								SaveData.Instance.rush.SetMaxDamage(enemyNumber, BattleManager.maxDamage,false);
-								SaveData.Instance.main.playTurn += BattleManager.turnCntStage+1;
-								SaveData.Instance.main.totalDamage += BattleManager.totalDamage;
-
-								if (isTutorial == true)
-								{
-									SaveData.Instance.main.SetFinishedTutorial();
-								}
-
-								SaveData.Instance.Save();
-
-								StartCoroutine(Lose());
-								//勝利メッセージ
-								StartCoroutine(Win());
-
-								if (isTutorial == true)
-								{
-									yield return new WaitForSeconds(3f);
-									break;
-								}
-								else
-								{
-									StopCoroutine(runcoroutine);
-									//脱却
-									runcoroutine = null;
-									yield break;
-								}
-							}
-							else
-							{
-								yield return new WaitForSeconds(1.6f);
-								enemyDamage.enabled = false;
-								enemyDamageEffectObj.SetActive(false);
-								yield return null;
-							}
-
-							isAnimeStop = false;
-							BattleManager.main.AddTurnCnt();
+					while (true)
+					{
+						if (BattleManager.main.pc.GetComponent<PlayerAnimation>().Fin())
+						{
 							break;
-						case 1:
-							//@flash
-							//敵のアニメーション
-							isAnimeStop = true;
+						}
+						yield return null;
+					}
 
-							AudioManager.Instance.OnPlaySE("Turn_enemy");
+					enemyDamageEffectObj.SetActive(true);
+					AudioManager.Instance.OnPlaySE("Hit_player_atk");
 
-							enemyGhost.gameObject.SetActive(true);
-							enemyGhost.sprite = enemyImage.sprite;
-							int div = 12;
-							for (int i = 0; i < div; i++)
-							{
-								float scale = 1 + (1.5f / (div - 1) * i);
-								enemyGhost.rectTransform.localScale = new Vector3(scale, scale, 1);
-								enemyGhost.color = new Color(1, 1, 1, 1 - (1f / (div - 1) * i));
-								yield return new WaitForSeconds(0.03f);
-							}
-							for (int i = 0; i < 3; i++)
-							{
-								if (hp > 30)
-								{
-									enemyImage.sprite = GetSprite("enemy_" + (gid * 7 + 5));
-									yield return new WaitForSeconds(0.1f);
-									enemyImage.sprite = GetSprite("enemy_" + gid * 7);
-									yield return new WaitForSeconds(0.1f);
-								}
-								else
-								{
-									enemyImage.sprite = GetSprite("enemy_" + (gid * 7 + 6));
-									yield return new WaitForSeconds(0.1f);
-									enemyImage.sprite = GetSprite("enemy_" + (gid * 7 + 2));
-									yield return new WaitForSeconds(0.1f);
-								}
-							}
-							isAnimeStop = false;
-							break;
-						case 2:
-							Vector3 pos0 = playerPosition.position;
-							while (true)
-							{
-								if (Vector2.Distance(pos0, playerPosition.position) > 10)
-								{
-									break;
-								}
-								yield return null;
-							}
-							print("@wait_swipe " + pos0);
-							print("@wait_swipe " + playerPosition.position);
-							print("@wait_swipe " + Vector2.Distance(pos0, playerPosition.position));
+					BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.attack);
 
+					while (true)
+					{
+						if (BattleManager.main.pc.GetComponent<PlayerAnimation>().Fin())
+						{
 							break;
-						case 3:
-							while (true)
-							{
-								if (Vector2.Distance(icon2.transform.position, playerPosition.position) < 10)
-								{
-									float tempz = playerPosition.position.z;
-									float tempx = icon2.transform.position.x;
-									float tempy = icon2.transform.position.y;
-									playerPosition.position = new Vector3(tempx, tempy, tempz);
-									isPausePosition = true;
-									print(Vector2.Distance(icon2.transform.position, playerPosition.position));
-									break;
-								}
-								yield return null;
-							}
-							break;
-						case 4:
-							if (icon1.activeInHierarchy == true)
-							{
-								yield return new WaitForSeconds(1f);
-								icon1.SetActive(false);
-							}
-							else
-							{
-								icon1.SetActive(true);
-							}
-							break;
-						case 5:
-							if (icon2.activeInHierarchy == true)
-							{
-								yield return new WaitForSeconds(1f);
-								icon2.SetActive(false);
-							}
-							else
-							{
-								icon2.SetActive(true);
-							}
-							break;
-						case 6:
-							if (icon3.activeInHierarchy == true)
-							{
-								yield return new WaitForSeconds(3f);
-								icon3.SetActive(false);
-							}
-							else
-							{
-								icon3.SetActive(true);
-							}
-							break;
-						case 7:
-							//@ctrl_start 操作再開
+						}
+						yield return null;
+					}
+					BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.walk);
+
+					int damageTarget = BattleManager.main.GetPower();
+
+					BattleManager.main.AddTotalPowerSub();
+
+					int truehp = hpnow - damageTarget;
+					if (truehp < 0)
+					{
+						truehp = 0;
+					}
+
+					int cutnum = damageTarget;
+					if (cutnum > 20) cutnum = 20;
+
+					float hpsub = hpnow;
+					int hp2 = 0;
+					if (truehp > 0)
+					{
+						hp2 = (int)((float)truehp / (float)hpmax * 100);
+						if (hp2 <= 0) hp2 = 1;
+					}
+
+					if (hp2 > 30)
+					{
+						enemyImage.GetComponent<ShakeTransform>().Shake(1f, 15f, false);
+						enemyInfo.GetComponent<ShakeTransform>().Shake(1f, 15f, false);
+						enemyDamage.GetComponent<ShakeTransform>().Shake(1f, 15f, false);
+					}
+					else
+					{
+						enemyImage.GetComponent<ShakeTransform>().Shake(1.6f, 20f, false);
+						enemyInfo.GetComponent<ShakeTransform>().Shake(1.6f, 20f, false);
+						enemyDamage.GetComponent<ShakeTransform>().Shake(1.6f, 20f, false);
+					}
+
+					yield return new WaitForSeconds(0.5f);
+
+					enemyDamage.enabled = true;
+					float damage = 0;
+					enemyDamage.text = "" + damage;
+
+					isAnimeStop = true;
+
+					enemyImage.sprite = GetSprite("enemy_" + (gid * 7 + 2));
+
+					StartCoroutine(TextAnime(enemyDamage));
+
+					for (int i = 0; i < cutnum; i++)
+					{
+						BattleManager.main.PowerDown((int)((float)damageTarget / (float)cutnum));
+						damage += (int)((float)damageTarget / (float)cutnum);
+						if (damage > damageTarget) damage = damageTarget;
+						enemyDamage.text = "" + (int)damage;
+						hpsub -= (float)damageTarget / (float)cutnum;
+						if (hpsub < 0) hpsub = 0;
+						hpSlider.value = hpsub;
+
+						yield return new WaitForSeconds(0.03f);
+					}
+
+					BattleManager.main.PowerInit();
+
+					enemyDamage.text = "" + damageTarget;
+					hpnow = truehp;
+					hpSlider.value = hpnow;
+
+					if (hpnow <= 0)
+					{
+						BattleManager.main.AddTotalPower();
+
+						print("勝利");
+
+						SaveData.Instance.rush.SetDefeatTurn(enemyNumber, BattleManager.turnCntStage+1,false);
+						SaveData.Instance.rush.SetMaxDamage(enemyNumber, BattleManager.maxDamage,false);
+						SaveData.Instance.main.playTurn += BattleManager.turnCntStage+1;
+						SaveData.Instance.main.totalDamage += BattleManager.totalDamage;
+
+						if (isTutorial == true)
+						{
+							SaveData.Instance.main.SetFinishedTutorial();
+						}
+
+						SaveData.Instance.Save();
+
+						StartCoroutine(Lose());
+						//勝利メッセージ
+						StartCoroutine(Win());
+
+						if (isTutorial == true)
+						{
 							yield return new WaitForSeconds(3f);
-							isPausePosition = false;
 							break;
-						case 8:
-							//@pitch_no　プ音切る
-							print("プ音切る");
-							LaserManager.isPitch = true;
-							break;
-						case 9:
-							//@pitch_yes プ音いれる
-							print("プ音いれる");
-							LaserManager.isPitch = false;
-							break;
-						case 10:
-							//@tutorial チュートリアルの時に使う
-							GetComponent<BattleManager>().TutorialColor();
-							GetComponent<BattleManager>().hpText.text = "HP: " + life;
-							LaserManager.isSokushiNot = true;
-							isTutorial = true;
-							break;
-						case 11:
-							//@boss_in ボス登場
-							//完全に登場するまで次に進めない
-							BattleManager.main.menuButton.enabled = false;
-							yield return new WaitForSeconds(0.5f);
-							yield return be.OnEffect();
-							be.gameObject.SetActive(false);
-							StartCoroutine(ViewSkip());
+						}
+						else
+						{
+							StopCoroutine(runcoroutine);
+							//脱却
+							runcoroutine = null;
+							yield break;
+						}
+					}
+					else
+					{
+						yield return new WaitForSeconds(1.6f);
+						enemyDamage.enabled = false;
+						enemyDamageEffectObj.SetActive(false);
+						yield return null;
+					}
 
-							enemyName.text = BaseText.data[GetNameID()].text.GetText();
+					isAnimeStop = false;
+					BattleManager.main.AddTurnCnt();
+					break;
+				case "@flash":
+					//@flash
+					//敵のアニメーション
+					isAnimeStop = true;
 
-							foreach (var x in signs)
-							{
-								x.gameObject.SetActive(false);
-							}
+					AudioManager.Instance.OnPlaySE("Turn_enemy");
 
-							BattleManager.main.turnText.enabled = false;
-
-							hpSlider.value = hpmax;
-							print("@boss_in");
-
-							//タイムを始める
-							hpnow = hpmax;
-							LaserManager.isSokushiNot = false;
+					enemyGhost.gameObject.SetActive(true);
+					enemyGhost.sprite = enemyImage.sprite;
+					int div = 12;
+					for (int i = 0; i < div; i++)
+					{
+						float scale = 1 + (1.5f / (div - 1) * i);
+						enemyGhost.rectTransform.localScale = new Vector3(scale, scale, 1);
+						enemyGhost.color = new Color(1, 1, 1, 1 - (1f / (div - 1) * i));
+						yield return new WaitForSeconds(0.03f);
+					}
+					for (int i = 0; i < 3; i++)
+					{
+						if (hp > 30)
+						{
+							enemyImage.sprite = GetSprite("enemy_" + (gid * 7 + 5));
+							yield return new WaitForSeconds(0.1f);
 							enemyImage.sprite = GetSprite("enemy_" + gid * 7);
-							enemyImage.rectTransform.anchoredPosition = Vector3.zero;
-							yield return BattleManager.main.StartEffect(true);
-
-							AudioManager.Instance.OnPlayBGM(bgm[4]);
-
-							isAnimeStop = false;
-							print("@boss_in end");
+							yield return new WaitForSeconds(0.1f);
+						}
+						else
+						{
+							enemyImage.sprite = GetSprite("enemy_" + (gid * 7 + 6));
+							yield return new WaitForSeconds(0.1f);
+							enemyImage.sprite = GetSprite("enemy_" + (gid * 7 + 2));
+							yield return new WaitForSeconds(0.1f);
+						}
+					}
+					isAnimeStop = false;
+					break;
+				case "@wait_swipe":
+					Vector3 pos0 = playerPosition.position;
+					while (true)
+					{
+						if (Vector2.Distance(pos0, playerPosition.position) > 10)
+						{
 							break;
-						case 12:
-							//@wait_death
+						}
+						yield return null;
+					}
+					print("@wait_swipe " + pos0);
+					print("@wait_swipe " + playerPosition.position);
+					print("@wait_swipe " + Vector2.Distance(pos0, playerPosition.position));
 
-							while (BattleManager.isDeath == false)
+					break;
+				case "@wait_approach":
+					while (true)
+					{
+						if (Vector2.Distance(icon2.transform.position, playerPosition.position) < 10)
+						{
+							float tempz = playerPosition.position.z;
+							float tempx = icon2.transform.position.x;
+							float tempy = icon2.transform.position.y;
+							playerPosition.position = new Vector3(tempx, tempy, tempz);
+							isPausePosition = true;
+							print(Vector2.Distance(icon2.transform.position, playerPosition.position));
+							break;
+						}
+						yield return null;
+					}
+					break;
+				case "@icon1":
+					if (icon1.activeInHierarchy == true)
+					{
+						yield return new WaitForSeconds(1f);
+						icon1.SetActive(false);
+					}
+					else
+					{
+						icon1.SetActive(true);
+					}
+					break;
+				case "@icon2":
+					if (icon2.activeInHierarchy == true)
+					{
+						yield return new WaitForSeconds(1f);
+						icon2.SetActive(false);
+					}
+					else
+					{
+						icon2.SetActive(true);
+					}
+					break;
+				case "@icon3":
+					if (icon3.activeInHierarchy == true)
+					{
+						yield return new WaitForSeconds(3f);
+						icon3.SetActive(false);
+					}
+					else
+					{
+						icon3.SetActive(true);
+					}
+					break;
+				case "@ctrl_start":
+					//@ctrl_start 操作再開
+					yield return new WaitForSeconds(3f);
+					isPausePosition = false;
+					break;
+				case "@pitch_no":
+					//@pitch_no　プ音切る
+					print("プ音切る");
+					LaserManager.isPitch = true;
+					break;
+				case "@pitch_yes":
+					//@pitch_yes プ音いれる
+					print("プ音いれる");
+					LaserManager.isPitch = false;
+					break;
+				case "@tutorial":
+					//@tutorial チュートリアルの時に使う
+					GetComponent<BattleManager>().TutorialColor();
+					GetComponent<BattleManager>().hpText.text = "HP: " + life;
+					LaserManager.isSokushiNot = true;
+					isTutorial = true;
+					break;
+				case "@boss_in":
+					//@boss_in ボス登場
+					//完全に登場するまで次に進めない
+					BattleManager.main.menuButton.enabled = false;
+					yield return new WaitForSeconds(0.5f);
+					yield return be.OnEffect();
+					be.gameObject.SetActive(false);
+					StartCoroutine(ViewSkip());
+
+					enemyName.text = BaseText.data[GetNameID()].text.GetText();
+
+					foreach (var x in signs)
+					{
+						x.gameObject.SetActive(false);
+					}
+
+					BattleManager.main.turnText.enabled = false;
+
+					hpSlider.value = hpmax;
+					print("@boss_in");
+
+					//タイムを始める
+					hpnow = hpmax;
+					LaserManager.isSokushiNot = false;
+					enemyImage.sprite = GetSprite("enemy_" + gid * 7);
+					enemyImage.rectTransform.anchoredPosition = Vector3.zero;
+					yield return BattleManager.main.StartEffect(true);
+
+					AudioManager.Instance.OnPlayBGM(bgm[4]);
+
+					isAnimeStop = false;
+					print("@boss_in end");
+					break;
+				case "@wait_death":
+					//@wait_death
+
+					while (BattleManager.isDeath == false)
+					{
+						yield return null;
+					}
+					break;
+				case "@wait":
+					//@wait
+
+					yield return new WaitForSeconds(1f);
+					break;
+
+				case "@boss_out":
+					//@boss_out
+
+					print("@staff ppp");
+					GetComponent<BattleManager>().hpText.text = "HP: " + 0;
+
+					yield return new WaitForSeconds(1.5f);
+
+					AudioManager.Instance.OnPlaySE("move");
+					isAnimeStop = true;
+					enemyImage.color = new Color(1, 1, 1, 1);
+					for (int i = 0; i < boss_out.Length; i++)
+					{
+						float cnt = (1f / (boss_out.Length - 1)) * i;
+						enemyInfo.alpha = 1f - cnt;
+						enemyImage.sprite = boss_out[i];
+						yield return new WaitForSeconds(1f / (boss_out.Length - 1));
+
+					}
+					enemyInfo.alpha = 0f;
+					enemyImage.color = new Color(1, 1, 1, 0);
+					yield return new WaitForSeconds(1f);
+					break;
+				case "@boss_out2":
+					//@boss_out2
+
+					AudioManager.Instance.OnPlaySE("escape");
+					isAnimeStop = true;
+					enemyImage.color = new Color(1, 1, 1, 1);
+					for (int i = 0; i < boss_out2.Length; i++)
+					{
+						enemyImage.sprite = boss_out2[i];
+						yield return new WaitForSeconds(1f / (boss_out2.Length - 1));
+					}
+					enemyImage.color = new Color(1, 1, 1, 0);
+					yield return new WaitForSeconds(1f);
+					break;
+
+				case "@endroll":
+					BattleManager.main.isMutekiBreak = true;
+					yield return null;
+
+					BattleManager.isNotMoveCtrl = true;
+
+					//パラ4とかで迂回される可能性あるので完全処理にしとく
+					playerImage.GetComponent<PlayerAnimation>().speedRate = 1;
+
+					omoide_white.gameObject.SetActive(true);
+					omoide_white.color = new Color(1, 1, 1, 0);
+					for (int i = 0; i < 8; i++)
+					{
+						float d = (1f/7)*i;
+						omoide_white.color = new Color(1, 1, 1, d);
+						yield return new WaitForSeconds(0.03f);
+					}
+					omoide.gameObject.SetActive(true);
+					omoide.color = new Color(1, 1, 1, 0);
+					for (int i = 0; i < 8; i++)
+					{
+						float d = (1f / 7) * i;
+						omoide.color = new Color(1, 1, 1, d);
+						yield return new WaitForSeconds(0.1f);
+					}
+
+					omoide_white.gameObject.SetActive(false);
+
+					enemyImage.gameObject.SetActive(false);
+					cut1.SetActive(true);
+					cut2.SetActive(true);
+
+					//ちょっと止める
+					yield return new WaitForSeconds(2f);
+					BattleManager.main.SetDestroyPosition();
+					for (int i = 0; i < 8; i++)
+					{
+						float d = (1f / 7) * i;
+
+						omoide.color = new Color(1, 1, 1, 1 - d);
+						yield return new WaitForSeconds(0.1f);
+					}
+					omoide.gameObject.SetActive(false);
+
+					AudioManager.Instance.OnPlaySE("Hit_player_atk");
+					BattleManager.main.pc.GetComponent<PlayerAnimation>().isLastStop = true;
+					BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.attack);
+					while (true)
+					{
+						if (BattleManager.main.pc.GetComponent<PlayerAnimation>().Fin())
+						{
+							break;
+						}
+						yield return null;
+					}
+					for (int i = 0; i < 12; i++)
+					{
+						Vector3 pos = cut1.transform.localPosition;
+						pos.x = -1.81818190f * i;
+						cut1.transform.localPosition = pos;
+						yield return new WaitForSeconds(0.2f);
+					}
+					yield return new WaitForSeconds(0.6f);
+
+					float deg = 0;
+					while (true)
+					{
+						cut1.transform.position += Vector3.down * Time.deltaTime * 100;
+						cut2.transform.position += Vector3.down * Time.deltaTime * 100;
+						deg += Time.deltaTime * 20;
+						if (deg > 30)
+						{
+							break;
+						}
+						yield return null;
+					}
+					for (int i = 0; i < 10; i++)
+					{
+						cut1.transform.position += Vector3.down * (1 / 0.3f);
+						cut2.transform.position += Vector3.down * (1 / 0.3f);
+						yield return new WaitForSeconds(0.04f);
+					}
+
+
+
+					yield return new WaitForSeconds(1f);
+
+					playerImage.GetComponent<ShakeTransform>().Shake(1, 2, true);
+
+					yield return new WaitForSeconds(1f);
+
+					BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.down);
+
+					yield return new WaitForSeconds(2f);
+					BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.death);
+					//もう一回倒れる
+
+					yield return new WaitForSeconds(4f);
+
+					float general = endroll.rect.height+480;
+							
+					float endrolltime =70f;
+					float framemax = 685f;
+
+
+					float adis = endrolltime / general;
+
+					bool hanareru = false;
+
+					endroll.gameObject.SetActive(true);
+
+					BattleManager.main.HideButton();
+
+					RectTransform pcpos = BattleManager.main.pcPosition.GetComponent<RectTransform>();
+
+					BattleManager.main.pcPosition.transform.SetParent(hanareruLogo, true);
+
+					for (int i = 0; i < framemax; i++)
+					{
+
+
+						pcpos.anchoredPosition += Vector2.up * (general / framemax);
+						endroll.anchoredPosition += Vector2.up * (general / framemax);
+						yield return new WaitForSeconds(endrolltime/framemax);
+
+
+						if (hanareru == false)
+						{
+							if (dev.position.y > 0)
 							{
-								yield return null;
+								hanareru = true;
+								dev.gameObject.transform.SetParent(hanareruLogo, true);
+
+								BattleManager.main.SetBoolEndTap();
 							}
-							break;
-						case 13:
-							//@wait
+						}
+					}
+					break;
+				case "@lastrun":
+					//@lastrun
 
-							yield return new WaitForSeconds(1f);
-							break;
+					isAnimeStop = false;
 
-						case 14:
-							//@boss_out
+					//パラ4とかで迂回される可能性あるので完全処理にしとく
+					playerImage.GetComponent<PlayerAnimation>().speedRate = 2;
+					laserMask.sprite = mask2;
 
-							print("@staff ppp");
-							GetComponent<BattleManager>().hpText.text = "HP: " + 0;
+					yield return new WaitForSeconds(2f);
+					for (int i = 0; i < 8; i++)
+					{
+						enemyImage.color = new Color(1, 1, 1, (1f / 7) * i);
+						yield return new WaitForSeconds(1f / 7);
+					}
+					yield return new WaitForSeconds(1f);
 
-							yield return new WaitForSeconds(1.5f);
+					//都合上逆転停止で速度あげる
+					playerImage.GetComponent<PlayerAnimation>().speedRate = 2;
 
-							AudioManager.Instance.OnPlaySE("move");
-							isAnimeStop = true;
-							enemyImage.color = new Color(1, 1, 1, 1);
-							for (int i = 0; i < boss_out.Length; i++)
+					BattleManager.main.HideMessage();
+
+					AudioManager.Instance.OnOneShotPlayBGM("ending");
+
+					isLastAttack = true;
+
+					BattleManager.isNotMoveCtrl = false;
+					break;
+				case "@bgm_death":
+					//@bgm_death
+
+					AudioManager.Instance.OnPlayBGM("title_clear");
+					yield return new WaitForSeconds(1f);
+					break;
+				case "@sosei":
+					//@sosei
+					playerImage.GetComponent<ShakeTransform>().Shake(1f,2, true);
+					playerImage.GetComponent<PlayerAnimation>().enabled = false;
+					playerImage.sprite = soseiSprite[1];
+
+					GetComponent<BattleManager>().hpText.text = "HP: " + 1;
+					BattleManager.main.SetHinshiColor();
+					break;
+				case "@puru":
+					playerImage.GetComponent<PlayerAnimation>().enabled = false;
+					playerImage.sprite = soseiSprite[0];
+
+					Vector3 ppos = playerPosition.position;
+					for (int i = 0; i < 5; i++)
+					{
+						playerPosition.position = ppos + Vector3.right * (i%2);
+						yield return new WaitForSeconds(0.12f);
+					}
+
+					break;
+
+				case "@stop":
+					//@stop 暗転
+					while (true)
+					{
+						yield return null;
+					}
+				case "@staff_logo_start":
+					//@staff_logo_start
+					LaserManager.isYokokuPause = true;
+					BattleManager.main.pc.SetActive(false);
+					logos[logonum].alpha = 0;
+					logos[logonum].gameObject.SetActive(true);
+					yield return new WaitForSeconds(2f);
+					break;
+				case "@staff_logo_end":
+					//@staff_logo_end
+					for (int i = 0; i < 13; i++)
+					{
+						float a2 = 0;
+						if (i > 0)
+						{
+							a2 = (float)i / 12f;
+						}
+						logos[logonum].alpha = a2;
+						yield return new WaitForSeconds(1f / 12);
+					}
+					yield return new WaitForSeconds(2f);
+					LaserManager.isYokokuPause = false;
+
+					for (int i = 0; i < 13; i++)
+					{
+						float a2 = 0;
+						if (i > 0)
+						{
+							a2 = (float)i / 12f;
+						}
+						logos[logonum].alpha = 1 - a2;
+						yield return new WaitForSeconds(1f / 12);
+					}
+					logonum++;
+					break;
+				case "@sound_p":
+					//@sound_p
+					//チュートリアル前のやつ
+					AudioManager.Instance.OnPlaySE("tutorial");
+					break;
+				case "@sound_p2":
+					//@sound_p2
+					AudioManager.Instance.OnPlaySE("ok_button");
+					break;
+				case "@staff_start":
+					//@staff_start　スタッフ
+
+					//ちょっと演出止める
+					yield return new WaitForSeconds(2f);
+
+					AudioManager.Instance.OnFadeOutBGM(1f);
+
+					LaserManager.isHitCollision = false;
+							
+					staff_black.gameObject.SetActive(true);
+					staff_black.color = new Color(0, 0, 0, 0);
+					print("@staff ");
+					for (int i = 0; i < 13; i++)
+					{
+						float a2 = 0;
+						if (i > 0)
+						{
+							a2 = (float)i / 12f;
+						}
+						staff_black.color = new Color(0, 0, 0, a2);
+						yield return new WaitForSeconds(1f / 12);
+					}
+
+					yield return new WaitForSeconds(2f);
+
+					AudioManager.Instance.OnPlayBGM("OP");
+
+
+					GetComponent<BulletManager>().moverect = staff_laser.transform.parent.GetComponent<RectTransform>();
+					GetComponent<BulletManager>().laser = staff_laser;
+					break;
+				case "@staff_end":
+					//@staff_end　スタッフ終わる
+					yield return new WaitForSeconds(1f);
+					AudioManager.Instance.OnFadeOutBGM(1f);
+					yield return new WaitForSeconds(1f);
+
+					stageResult.SetActive(true);
+					break;
+				case "@graphic":
+					//@graphic 画像変更
+					if (data[index].datagraphic != null)
+					{
+						isGidUpdate = true;
+						gid = data[index].datagraphic.gid;
+						enemyImage.sprite = GetSprite("enemy_" + data[index].datagraphic.gid * 7);
+					}
+					print("@graphic");
+					break;
+				case "@muteki":
+					//@muteki 無敵時間
+					if (data[index].datamuteki != null)
+					{
+						if (data[index].datamuteki.muteki == 0)
+						{
+							GetComponent<BattleManager>().muteki.isOn = false;
+						}
+						else
+						{
+							GetComponent<BattleManager>().muteki.isOn = true;
+						}
+						print("@muteki");
+					}
+					break;
+				case "@hp":
+					//@hp HP初期化
+					if (data[index].datahp != null)
+					{
+						hpmax = data[index].datahp.hp;
+						hpnow = hpmax;
+
+						hpSlider.minValue = 0;
+						hpSlider.maxValue = hpmax;
+						hpSlider.value = hpnow;
+					}
+					break;
+				case "@pause_yokoku":
+					//@pause_yokoku 予告停止
+					LaserManager.isYokokuPause = !LaserManager.isYokokuPause;
+					break;
+				case "@name":
+					//@name
+					enemyNameTempID = data[index].dataname.textID;
+					break;
+				case "@message":
+					//@message メッセージ表示
+					if (data[index].datames != null)
+					{
+						if (hp > 30)
+						{
+							enemyImage.sprite = GetSprite("enemy_" + gid * 7);
+						}
+						else
+						{
+							enemyImage.sprite = GetSprite("enemy_" + (gid * 7 + 2));
+						}
+
+						messageID = data[index].datames.textID;
+
+
+						MessageUpdate();
+						print("メッセージ ID "+index+" "+ messageID);
+
+						iconImage.gameObject.SetActive(true);
+
+						isNextButton = false;
+
+						while (true)
+						{
+							if (data[index].datames.type == 1)
 							{
-								float cnt = (1f / (boss_out.Length - 1)) * i;
-								enemyInfo.alpha = 1f - cnt;
-								enemyImage.sprite = boss_out[i];
-								yield return new WaitForSeconds(1f / (boss_out.Length - 1));
-
+								break;
 							}
-							enemyInfo.alpha = 0f;
-							enemyImage.color = new Color(1, 1, 1, 0);
-							yield return new WaitForSeconds(1f);
-							break;
-						case 15:
-							//@boss_out2
-
-							AudioManager.Instance.OnPlaySE("escape");
-							isAnimeStop = true;
-							enemyImage.color = new Color(1, 1, 1, 1);
-							for (int i = 0; i < boss_out2.Length; i++)
+							else
 							{
-								enemyImage.sprite = boss_out2[i];
-								yield return new WaitForSeconds(1f / (boss_out2.Length - 1));
+								if (isNextButton == true)
+								{
+									break;
+								}
 							}
-							enemyImage.color = new Color(1, 1, 1, 0);
-							yield return new WaitForSeconds(1f);
-							break;
-
-						case 16:
-							BattleManager.main.isMutekiBreak = true;
 							yield return null;
+						}
 
-							BattleManager.isNotMoveCtrl = true;
-
-							//パラ4とかで迂回される可能性あるので完全処理にしとく
-							playerImage.GetComponent<PlayerAnimation>().speedRate = 1;
-
-							omoide_white.gameObject.SetActive(true);
-							omoide_white.color = new Color(1, 1, 1, 0);
-							for (int i = 0; i < 8; i++)
-							{
-								float d = (1f/7)*i;
-								omoide_white.color = new Color(1, 1, 1, d);
-								yield return new WaitForSeconds(0.03f);
-							}
-							omoide.gameObject.SetActive(true);
-							omoide.color = new Color(1, 1, 1, 0);
-							for (int i = 0; i < 8; i++)
-							{
-								float d = (1f / 7) * i;
-								omoide.color = new Color(1, 1, 1, d);
-								yield return new WaitForSeconds(0.1f);
-							}
-
-							omoide_white.gameObject.SetActive(false);
-
-							enemyImage.gameObject.SetActive(false);
-							cut1.SetActive(true);
-							cut2.SetActive(true);
-
-							//ちょっと止める
-							yield return new WaitForSeconds(2f);
-							BattleManager.main.SetDestroyPosition();
-							for (int i = 0; i < 8; i++)
-							{
-								float d = (1f / 7) * i;
-
-								omoide.color = new Color(1, 1, 1, 1 - d);
-								yield return new WaitForSeconds(0.1f);
-							}
-							omoide.gameObject.SetActive(false);
-
-							AudioManager.Instance.OnPlaySE("Hit_player_atk");
-							BattleManager.main.pc.GetComponent<PlayerAnimation>().isLastStop = true;
-							BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.attack);
+						iconImage.gameObject.SetActive(false);
+					}
+					break;
+				case "@jump":
+					//@jump ラベルにジャンプ
+					if (data[index].datajump != null)
+					{
+						GoRabel(data[index].datajump.text);
+					}
+					break;
+				case "@jump_if":
+					//@jump_if@20%=attackJ
+					//体力割合で
+					if (data[index].datajumpif != null)
+					{
+						if (data[index].datajumpif.min <= hp && data[index].datajumpif.max >= hp)
+						{
+							int choicenum = Choice.GetChoice(data[index].datajumpif.percent.ToArray());
+							print("@jump_if >>" + data[index].datajumpif.rabel[choicenum]);
+							GoRabel(data[index].datajumpif.rabel[choicenum]);
+						}
+					}
+					break;
+				case "@jump_if2":
+					//@jump_if2
+					//確率で
+					if (data[index].datajumpif2 != null)
+					{
+						int choicenum = Choice.GetChoice(data[index].datajumpif2.percent.ToArray());
+						GoRabel(data[index].datajumpif2.rabel[choicenum]);
+					}
+					break;
+				case "@jump_if3":
+					//@jump_if3
+					//終盤くると終了
+					if (data[index].datajumpif3 != null)
+					{
+						if (GetFinishLastAttack() == true)
+						{
+							yield return new WaitForSeconds(3f);
+							GoRabel(data[index].datajumpif3.rabel);
+						}
+					}
+					break;
+				case "@attack":
+					//@attack BulletManager参照
+					if (data[index].dataattack != null)
+					{
+						GetComponent<BulletManager>().BulletCreate(data[index].dataattack.type, data[index].dataattack.sideDir, data[index].dataattack.sidePos, data[index].dataattack.sidePosAdd, data[index].dataattack.bulletDir, data[index].dataattack.bulletDirAdd, data[index].dataattack.speedrate, data[index].dataattack.weight, data[index].dataattack.length);
+						if (data[index].dataattack.wait > 0)
+						{
+							float time = data[index].dataattack.wait;
+							float waitTime = 0;
 							while (true)
 							{
-								if (BattleManager.main.pc.GetComponent<PlayerAnimation>().Fin())
+								if (waitTime > time)
 								{
 									break;
 								}
-								yield return null;
-							}
-							for (int i = 0; i < 12; i++)
-							{
-								Vector3 pos = cut1.transform.localPosition;
-								pos.x = -1.81818190f * i;
-								cut1.transform.localPosition = pos;
-								yield return new WaitForSeconds(0.2f);
-							}
-							yield return new WaitForSeconds(0.6f);
-
-							float deg = 0;
-							while (true)
-							{
-								cut1.transform.position += Vector3.down * Time.deltaTime * 100;
-								cut2.transform.position += Vector3.down * Time.deltaTime * 100;
-								deg += Time.deltaTime * 20;
-								if (deg > 30)
-								{
-									break;
-								}
-								yield return null;
-							}
-							for (int i = 0; i < 10; i++)
-							{
-								cut1.transform.position += Vector3.down * (1 / 0.3f);
-								cut2.transform.position += Vector3.down * (1 / 0.3f);
-								yield return new WaitForSeconds(0.04f);
-							}
-
-
-
-							yield return new WaitForSeconds(1f);
-
-							playerImage.GetComponent<ShakeTransform>().Shake(1, 2, true);
-
-							yield return new WaitForSeconds(1f);
-
-							BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.down);
-
-							yield return new WaitForSeconds(2f);
-							BattleManager.main.pc.GetComponent<PlayerAnimation>().SetAnime(PlayerAnimation.Type.death);
-							//もう一回倒れる
-
-							yield return new WaitForSeconds(4f);
-
-							float general = endroll.rect.height+480;
-							
-							float endrolltime =70f;
-							float framemax = 685f;
-
-
-							float adis = endrolltime / general;
-
-							bool hanareru = false;
-
-							endroll.gameObject.SetActive(true);
-
-							BattleManager.main.HideButton();
-
-							RectTransform pcpos = BattleManager.main.pcPosition.GetComponent<RectTransform>();
-
-							BattleManager.main.pcPosition.transform.SetParent(hanareruLogo, true);
-
-							for (int i = 0; i < framemax; i++)
-							{
-
-
-								pcpos.anchoredPosition += Vector2.up * (general / framemax);
-								endroll.anchoredPosition += Vector2.up * (general / framemax);
-								yield return new WaitForSeconds(endrolltime/framemax);
-
-
-								if (hanareru == false)
-								{
-									if (dev.position.y > 0)
-									{
-										hanareru = true;
-										dev.gameObject.transform.SetParent(hanareruLogo, true);
-
-										BattleManager.main.SetBoolEndTap();
-									}
-								}
-							}
-							break;
-						case 17:
-							//@lastrun
-
-							isAnimeStop = false;
-
-							//パラ4とかで迂回される可能性あるので完全処理にしとく
-							playerImage.GetComponent<PlayerAnimation>().speedRate = 2;
-							laserMask.sprite = mask2;
-
-							yield return new WaitForSeconds(2f);
-							for (int i = 0; i < 8; i++)
-							{
-								enemyImage.color = new Color(1, 1, 1, (1f / 7) * i);
-								yield return new WaitForSeconds(1f / 7);
-							}
-							yield return new WaitForSeconds(1f);
-
-							//都合上逆転停止で速度あげる
-							playerImage.GetComponent<PlayerAnimation>().speedRate = 2;
-
-							BattleManager.main.HideMessage();
-
-							AudioManager.Instance.OnOneShotPlayBGM("ending");
-
-							isLastAttack = true;
-
-							BattleManager.isNotMoveCtrl = false;
-							break;
-						case 18:
-							//@bgm_death
-
-							AudioManager.Instance.OnPlayBGM("title_clear");
-							yield return new WaitForSeconds(1f);
-							break;
-						case 19:
-							//@sosei
-							playerImage.GetComponent<ShakeTransform>().Shake(1f,2, true);
-							playerImage.GetComponent<PlayerAnimation>().enabled = false;
-							playerImage.sprite = soseiSprite[1];
-
-							GetComponent<BattleManager>().hpText.text = "HP: " + 1;
-							BattleManager.main.SetHinshiColor();
-							break;
-						case 20:
-							playerImage.GetComponent<PlayerAnimation>().enabled = false;
-							playerImage.sprite = soseiSprite[0];
-
-							Vector3 ppos = playerPosition.position;
-							for (int i = 0; i < 5; i++)
-							{
-								playerPosition.position = ppos + Vector3.right * (i%2);
-								yield return new WaitForSeconds(0.12f);
-							}
-
-							break;
-
-						case 21:
-							//@stop 暗転
-							while (true)
-							{
-								yield return null;
-							}
-						case 22:
-							//@staff_logo_start
-							LaserManager.isYokokuPause = true;
-							BattleManager.main.pc.SetActive(false);
-							logos[logonum].alpha = 0;
-							logos[logonum].gameObject.SetActive(true);
-							yield return new WaitForSeconds(2f);
-							break;
-						case 23:
-							//@staff_logo_end
-							for (int i = 0; i < 13; i++)
-							{
-								float a2 = 0;
-								if (i > 0)
-								{
-									a2 = (float)i / 12f;
-								}
-								logos[logonum].alpha = a2;
-								yield return new WaitForSeconds(1f / 12);
-							}
-							yield return new WaitForSeconds(2f);
-							LaserManager.isYokokuPause = false;
-
-							for (int i = 0; i < 13; i++)
-							{
-								float a2 = 0;
-								if (i > 0)
-								{
-									a2 = (float)i / 12f;
-								}
-								logos[logonum].alpha = 1 - a2;
-								yield return new WaitForSeconds(1f / 12);
-							}
-							logonum++;
-							break;
-						case 24:
-							//@sound_p
-							//チュートリアル前のやつ
-							AudioManager.Instance.OnPlaySE("tutorial");
-							break;
-						case 25:
-							//@sound_p2
-							AudioManager.Instance.OnPlaySE("ok_button");
-							break;
-						case 26:
-							//@staff_start　スタッフ
-
-							//ちょっと演出止める
-							yield return new WaitForSeconds(2f);
-
-							AudioManager.Instance.OnFadeOutBGM(1f);
-
-							LaserManager.isHitCollision = false;
-							
-							staff_black.gameObject.SetActive(true);
-							staff_black.color = new Color(0, 0, 0, 0);
-							print("@staff ");
-							for (int i = 0; i < 13; i++)
-							{
-								float a2 = 0;
-								if (i > 0)
-								{
-									a2 = (float)i / 12f;
-								}
-								staff_black.color = new Color(0, 0, 0, a2);
-								yield return new WaitForSeconds(1f / 12);
-							}
-
-							yield return new WaitForSeconds(2f);
-
-							AudioManager.Instance.OnPlayBGM("OP");
-
-
-							GetComponent<BulletManager>().moverect = staff_laser.transform.parent.GetComponent<RectTransform>();
-							GetComponent<BulletManager>().laser = staff_laser;
-							break;
-						case 27:
-							//@staff_end　スタッフ終わる
-							yield return new WaitForSeconds(1f);
-							AudioManager.Instance.OnFadeOutBGM(1f);
-							yield return new WaitForSeconds(1f);
-
-							stageResult.SetActive(true);
-							break;
-						case 28:
-							//@graphic 画像変更
-							if (data[index].datagraphic != null)
-							{
-								isGidUpdate = true;
-								gid = data[index].datagraphic.gid;
-								enemyImage.sprite = GetSprite("enemy_" + data[index].datagraphic.gid * 7);
-							}
-							print("@graphic");
-							break;
-						case 29:
-							//@muteki 無敵時間
-							if (data[index].datamuteki != null)
-							{
-								if (data[index].datamuteki.muteki == 0)
-								{
-									GetComponent<BattleManager>().muteki.isOn = false;
-								}
 								else
 								{
-									GetComponent<BattleManager>().muteki.isOn = true;
-								}
-								print("@muteki");
-							}
-							break;
-						case 30:
-							//@hp HP初期化
-							if (data[index].datahp != null)
-							{
-								hpmax = data[index].datahp.hp;
-								hpnow = hpmax;
-
-								hpSlider.minValue = 0;
-								hpSlider.maxValue = hpmax;
-								hpSlider.value = hpnow;
-							}
-							break;
-						case 31:
-							//@pause_yokoku 予告停止
-							LaserManager.isYokokuPause = !LaserManager.isYokokuPause;
-							break;
-						case 32:
-							//@name
-							enemyNameTempID = data[index].dataname.textID;
-							break;
-						case 33:
-							//@message メッセージ表示
-							if (data[index].datames != null)
-							{
-								if (hp > 30)
-								{
-									enemyImage.sprite = GetSprite("enemy_" + gid * 7);
-								}
-								else
-								{
-									enemyImage.sprite = GetSprite("enemy_" + (gid * 7 + 2));
-								}
-
-								messageID = data[index].datames.textID;
-
-
-								MessageUpdate();
-								print("メッセージ ID "+index+" "+ messageID);
-
-								iconImage.gameObject.SetActive(true);
-
-								isNextButton = false;
-
-								while (true)
-								{
-									if (data[index].datames.type == 1)
+									if (isGameOverStop == true)
 									{
-										break;
+										//止まっている時はタイマーをすすめない
 									}
 									else
 									{
-										if (isNextButton == true)
-										{
-											break;
-										}
+										waitTime += Time.deltaTime;
 									}
 									yield return null;
 								}
-
-								iconImage.gameObject.SetActive(false);
 							}
-							break;
-						case 34:
-							//@jump ラベルにジャンプ
-							if (data[index].datajump != null)
-							{
-								GoRabel(data[index].datajump.text);
-							}
-							break;
-						case 35:
-							//@jump_if@20%=attackJ
-							//体力割合で
-							if (data[index].datajumpif != null)
-							{
-								if (data[index].datajumpif.min <= hp && data[index].datajumpif.max >= hp)
-								{
-									int choicenum = Choice.GetChoice(data[index].datajumpif.percent.ToArray());
-									print("@jump_if >>" + data[index].datajumpif.rabel[choicenum]);
-									GoRabel(data[index].datajumpif.rabel[choicenum]);
-								}
-							}
-							break;
-						case 36:
-							//@jump_if2
-							//確率で
-							if (data[index].datajumpif2 != null)
-							{
-								int choicenum = Choice.GetChoice(data[index].datajumpif2.percent.ToArray());
-								GoRabel(data[index].datajumpif2.rabel[choicenum]);
-							}
-							break;
-						case 37:
-							//@jump_if3
-							//終盤くると終了
-							if (data[index].datajumpif3 != null)
-							{
-								if (GetFinishLastAttack() == true)
-								{
-									yield return new WaitForSeconds(3f);
-									GoRabel(data[index].datajumpif3.rabel);
-								}
-							}
-							break;
-						case 38:
-							//@attack BulletManager参照
-							if (data[index].dataattack != null)
-							{
-								GetComponent<BulletManager>().BulletCreate(data[index].dataattack.type, data[index].dataattack.sideDir, data[index].dataattack.sidePos, data[index].dataattack.sidePosAdd, data[index].dataattack.bulletDir, data[index].dataattack.bulletDirAdd, data[index].dataattack.speedrate, data[index].dataattack.weight, data[index].dataattack.length);
-								if (data[index].dataattack.wait > 0)
-								{
-									float time = data[index].dataattack.wait;
-									float waitTime = 0;
-									while (true)
-									{
-										if (waitTime > time)
-										{
-											break;
-										}
-										else
-										{
-											if (isGameOverStop == true)
-											{
-												//止まっている時はタイマーをすすめない
-											}
-											else
-											{
-												waitTime += Time.deltaTime;
-											}
-											yield return null;
-										}
-									}
-								}
-								else
-								{
-									isNext = true;
-								}
-							}
-							break;
-						case 39:
-							//@attack_front BulletManager参照
-							if (data[index].dataattackfront != null)
-							{
-								GetComponent<BulletManager>().BulletCreate2(data[index].dataattackfront.left, data[index].dataattackfront.right, data[index].dataattackfront.max, data[index].dataattackfront.order, data[index].dataattackfront.pc, data[index].dataattackfront.speedrate, data[index].dataattackfront.weight, data[index].dataattackfront.length);
-								if (data[index].dataattackfront.wait > 0)
-								{
-									float time = data[index].dataattackfront.wait;
-									float waitTime = 0;
-									while (true)
-									{
-										if (waitTime > time)
-										{
-											break;
-										}
-										else
-										{
-											if (isGameOverStop == true)
-											{
-												//止まっている時はタイマーをすすめない
-											}
-											else
-											{
-												waitTime += Time.deltaTime;
-											}
-											yield return null;
-										}
-									}
-								}
-								else
-								{
-									isNext = true;
-								}
-							}
-							break;
+						}
+						else
+						{
+							isNext = true;
+						}
 					}
-				}
+					break;
+				case "@attack_front":
+					//@attack_front BulletManager参照
+					if (data[index].dataattackfront != null)
+					{
+						GetComponent<BulletManager>().BulletCreate2(data[index].dataattackfront.left, data[index].dataattackfront.right, data[index].dataattackfront.max, data[index].dataattackfront.order, data[index].dataattackfront.pc, data[index].dataattackfront.speedrate, data[index].dataattackfront.weight, data[index].dataattackfront.length);
+						if (data[index].dataattackfront.wait > 0)
+						{
+							float time = data[index].dataattackfront.wait;
+							float waitTime = 0;
+							while (true)
+							{
+								if (waitTime > time)
+								{
+									break;
+								}
+								else
+								{
+									if (isGameOverStop == true)
+									{
+										//止まっている時はタイマーをすすめない
+									}
+									else
+									{
+										waitTime += Time.deltaTime;
+									}
+									yield return null;
+								}
+							}
+						}
+						else
+						{
+							isNext = true;
+						}
+					}
+					break;
 			}
 
 			index++;
