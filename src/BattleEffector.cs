@@ -90,20 +90,20 @@ public class BattleEffector : BaseEffector {
             int max = 50;
 
             for (int b = 0; max > b; b++) {
-                GameObject obj = Instantiate(heartModel, heartParent);
+                GameObject heart = Instantiate(heartModel, heartParent);
                 {
                     float minx = GetComponent<RectTransform>().rect.x;
                     float miny = GetComponent<RectTransform>().rect.y;
                     float maxx = GetComponent<RectTransform>().rect.xMax;
                     float maxy = GetComponent<RectTransform>().rect.yMax;
-                    obj.GetComponent<RectTransform>().anchoredPosition = new Vector2(Random.Range(minx, maxx), Random.Range(miny, maxy));
+                    heart.GetComponent<RectTransform>().anchoredPosition = new Vector2(Random.Range(minx, maxx), Random.Range(miny, maxy));
                 }
-                obj.SetActive(true);
+                heart.SetActive(true);
                 yield return new WaitForSecondsRealtime(0.3f / (max - 1));
-                obj.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
+                heart.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
 
                 if (max - b < 20) {
-                    whiteImage.color = new Color(1, 1, 1, 0.033333335f * (30 - (max - b)));
+                    whiteImage.color = new Color(1, 1, 1, 1f / 30f * (30 - (max - b)));
                 }
             }
             for (int a = 0; 13 > a; a++) {

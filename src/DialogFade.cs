@@ -318,13 +318,13 @@ public class DialogFade : BaseEffector
 				// 共通処理
 				{
 					// Both timers are rebuilt from the current alphas. In that example bgTime is
-					// 1, fgTime 0, time 1 and delta 2, so one more second brings both layers to 1
+					// 1, fgTime 0, time 1 and maxFadeTime 2, so one more second brings both layers to 1
 					// together.
 					var bgTime = Mathf.Abs(flagInt + bgCanvasGrp.alpha) * (bgFadeTime / 1f);
 					var fgTime = Mathf.Abs(flagInt + fgCanvasGrp.alpha) * (fadeTime / 1f);
 					time = Mathf.Max(bgTime, fgTime);
-					var delta = Mathf.Max(bgFadeTime, fadeTime);
-					while (delta > time)
+					var maxFadeTime = Mathf.Max(bgFadeTime, fadeTime);
+					while (maxFadeTime > time)
 					{
 						if (TimeManager.unscaledDeltaTime >= FADE_WAIT_DELTATIME)
 						{

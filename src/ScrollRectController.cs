@@ -96,9 +96,9 @@ public class ScrollRectController : MonoBehaviour
     private float GetTargetNormalized(int targetIndex)
     {
         var content = scrollRect.content;
-        var padding = (content.GetComponent<UnityEngine.UI.VerticalLayoutGroup>() as UnityEngine.UI.LayoutGroup).padding;
+        var padding = content.GetComponent<UnityEngine.UI.VerticalLayoutGroup>().padding;
 
-        float spacing = (content.GetComponent<UnityEngine.UI.VerticalLayoutGroup>() as UnityEngine.UI.HorizontalOrVerticalLayoutGroup).spacing;
+        float spacing = content.GetComponent<UnityEngine.UI.VerticalLayoutGroup>().spacing;
 
         Vector2 viewSize = scrollView.sizeDelta;
         viewSize.x = Mathf.Abs(viewSize.x);
@@ -130,21 +130,21 @@ public class ScrollRectController : MonoBehaviour
         {
             // 指定したオブジェクトの上段がスクロール開始位置から0になるようになる位置
             case ScrollMode.Top:
-                float vitamin = sum - spacing;
-                pos = vitamin / contentSize.y;
+                float topOffset = sum - spacing;
+                pos = topOffset / contentSize.y;
                 break;
 
             // 指定したオブジェクトの真ん中がスクロール開始位置から表示されている画面の半分の位置になるようになる位置
             case ScrollMode.Center:
-                float vitamin2 = sum - viewSize.y / 2.0f;
+                float centerOffset = sum - viewSize.y / 2.0f;
 
-                pos = (vitamin2 + targetHeight / 2.0f) / contentSize.y;
+                pos = (centerOffset + targetHeight / 2.0f) / contentSize.y;
                 break;
 
             // 指定したオブジェクトの下段がスクロール開始位置から表示されている画面の下に来るようになる位置
             case ScrollMode.Bottom:
-                float vitamin3 = sum + targetHeight + spacing * 2 - viewSize.y;
-                pos = vitamin3 / contentSize.y;
+                float bottomOffset = sum + targetHeight + spacing * 2 - viewSize.y;
+                pos = bottomOffset / contentSize.y;
                 break;
         }
 
@@ -153,13 +153,13 @@ public class ScrollRectController : MonoBehaviour
             switch (impossibleScrollPositionMode)
             {
                 case ImpScrollMode.Bottom:
-                    float v3 = sum + targetHeight + spacing * 2 - viewSize.y;
-                    pos = v3 / contentSize.y;
+                    float bottomOffset = sum + targetHeight + spacing * 2 - viewSize.y;
+                    pos = bottomOffset / contentSize.y;
                     break;
 
                 case ImpScrollMode.Top:
-                    float v = sum - spacing;
-                    pos = v / contentSize.y;
+                    float topOffset = sum - spacing;
+                    pos = topOffset / contentSize.y;
                     break;
             }
 
@@ -173,13 +173,13 @@ public class ScrollRectController : MonoBehaviour
             switch (impossibleScrollPositionMode)
             {
                 case ImpScrollMode.Bottom:
-                    float v3 = sum + targetHeight + spacing * 2 - viewSize.y;
-                    pos = v3 / contentSize.y;
+                    float bottomOffset = sum + targetHeight + spacing * 2 - viewSize.y;
+                    pos = bottomOffset / contentSize.y;
                     break;
 
                 case ImpScrollMode.Top:
-                    float v = sum - spacing;
-                    pos = v / contentSize.y;
+                    float topOffset = sum - spacing;
+                    pos = topOffset / contentSize.y;
                     break;
             }
 

@@ -42,11 +42,11 @@ public class StableAspect : MonoBehaviour
                 float convertRatio = width / Screen.width;
                 float screenHeight = height / (Screen.height * convertRatio);
                 cam.rect 
-                    = new Rect(0,(float)((1-screenHeight)/2), 1, (float)screenHeight);
+                    = new Rect(0,(1-screenHeight)/2, 1, screenHeight);
             }else{
                 float convertRatio = height / Screen.height;
                 float screenWidth = width / (Screen.width * convertRatio);
-                cam.rect = new Rect((float)((1-screenWidth)/2), 0, (float)screenWidth, 1);
+                cam.rect = new Rect((1-screenWidth)/2, 0, screenWidth, 1);
             }
         }
     }

@@ -11,7 +11,7 @@ using UnityEngine;
 public class TimeManager : MonoBehaviour
 {
 	/// <summary> フレーム時間がこれを超えたらスキップ [s] </summary>
-	private static readonly float SKIP_TIME = (float)(3);
+	private static readonly float SKIP_TIME = 3f;
 
 	/// <summary> 有効な経過時間 [s] </summary>
 	static float m_unscaledActiveTime = 0f;																		// 経過時間取得用
