@@ -50,36 +50,36 @@ public static class AudioDataBase
     {
         OnDictClear();
 
-        string[] strArray = csvAsset.text.Split('\n');
+        string[] lines = csvAsset.text.Split('\n');
         
-        foreach (string lv2item in strArray) {
+        foreach (string line in lines) {
 
-            string[] lv2Array = lv2item.Split(new char[] { ',' }, 2);
+            string[] keyAndValues = line.Split(new char[] { ',' }, 2);
 
-            if (lv2Array.Length < 2)
+            if (keyAndValues.Length < 2)
             {
                 continue;
             }
 
-            string key = lv2Array[0];
-            string[] csvArray = lv2Array[1].Split(',');
+            string key = keyAndValues[0];
+            string[] csvArray = keyAndValues[1].Split(',');
 
-            List<int> vlist = InitValues();
-            int needValues = vlist.Count;
+            List<int> defaultValues = InitValues();
+            int needValues = defaultValues.Count;
 
-            int vvol = csvArray.Length;
-            if (vvol >= needValues )
+            int valueCount = csvArray.Length;
+            if (valueCount >= needValues )
             {
                 List<int> values = new List<int>(csvArray.Select(int.Parse).ToArray());
                 dict[key] = values;
             }
-            else if( vvol < needValues )
+            else if( valueCount < needValues )
             {
                 List<int> values = new List<int>(csvArray.Select(int.Parse).ToArray());
 
-                for (int i= values.Count; i<vlist.Count; i++)
+                for (int i= values.Count; i<defaultValues.Count; i++)
                 {
-                    values.Add(vlist[i]);
+                    values.Add(defaultValues[i]);
                 }
 
                 dict[key] = values;
@@ -159,9 +159,7 @@ public static class AudioDataBase
 
     private static List<int> GetValues(string name)
     {
-        List<int> lists = (List<int>)dict[name];
-
-        return lists;
+        return (List<int>)dict[name];
     }
 
     private static List<int> InitValues()

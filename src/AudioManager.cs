@@ -687,7 +687,7 @@ public class AudioManager : MonoBehaviour
             }
             else
             {
-                if (D) Logger.Log(("[AM] Currently Lower priority then loading <" + source.name + ">"));
+                if (D) Logger.Log("[AM] Currently Lower priority then loading <" + source.name + ">");
             }
         }
 
@@ -985,25 +985,25 @@ public class AudioManager : MonoBehaviour
     /// <summary>
     /// BGMのミュート切替
     /// </summary>
-    public void SetMuteBGM(bool f)
+    public void SetMuteBGM(bool isMute)
     {
-        introAudioSource.mute = f;
-        bgmAudioSource.mute = f;
+        introAudioSource.mute = isMute;
+        bgmAudioSource.mute = isMute;
     }
 
     /// <summary>
     /// SEのミュート
     /// </summary>
-    public void SetMuteSE(bool f)
+    public void SetMuteSE(bool isMute)
     {
         for (int i = 0; maxEnvSE > i; i++)
         {
-            envSESources[i].mute = f;
+            envSESources[i].mute = isMute;
         }
 
         for (int i = 0; maxSysSE > i; i++)
         {
-            sysSESources[i].mute = f;
+            sysSESources[i].mute = isMute;
         }
 
     }
@@ -1074,13 +1074,13 @@ public class AudioManager : MonoBehaviour
     /// <summary>
     /// SE最大数を変更してリフレッシュ
     /// </summary>
-    public void ChangeMaxSE(int i, int i2)
+    public void ChangeMaxSE(int envSE, int sysSE)
     {
         //変更が無ければ何もしない
-        if (maxEnvSE == i && maxSysSE == i2)
+        if (maxEnvSE == envSE && maxSysSE == sysSE)
             return;
 
-        InitSE(i, i2);
+        InitSE(envSE, sysSE);
     }
 
     private void InitSE(int envSE, int sysSE)
