@@ -50,7 +50,7 @@ public class BaseEnemy : DataBase
 		{
 			//それぞれのファンクションを読み込む
 			id = cnt;
-			func = "" + aa[0];
+			func = "" + row[0];
 			switch (func)
 			{
 				case "@muteki":
@@ -100,7 +100,7 @@ public class BaseEnemy : DataBase
 		public int textID;
 		public DataName()
 		{
-			textID = CsvReader.Int(aa[1]);
+			textID = CsvReader.Int(row[1]);
 		}
 	}
 	public class DataMessage
@@ -109,8 +109,8 @@ public class BaseEnemy : DataBase
 		public int type;
 		public DataMessage()
 		{
-			textID = CsvReader.Int(aa[1]);
-			type = CsvReader.Int(aa[2]);
+			textID = CsvReader.Int(row[1]);
+			type = CsvReader.Int(row[2]);
 		}
 	}
 	public class DataJump
@@ -118,7 +118,7 @@ public class BaseEnemy : DataBase
 		public string text;
 		public DataJump()
 		{
-			text = "" + aa[1];
+			text = "" + row[1];
 		}
 	}
 	public class DataHP
@@ -126,7 +126,7 @@ public class BaseEnemy : DataBase
 		public int hp;
 		public DataHP()
 		{
-			hp = CsvReader.Int(aa[1]);
+			hp = CsvReader.Int(row[1]);
 		}
 	}
 	public class DataMuteki
@@ -134,7 +134,7 @@ public class BaseEnemy : DataBase
 		public int muteki;
 		public DataMuteki()
 		{
-			muteki = CsvReader.Int(aa[1]);
+			muteki = CsvReader.Int(row[1]);
 		}
 	}
 
@@ -143,7 +143,7 @@ public class BaseEnemy : DataBase
 		public int gid;
 		public DataGraphic()
 		{
-			gid = CsvReader.Int(aa[1]);
+			gid = CsvReader.Int(row[1]);
 		}
 	}
 	public class DataAttack
@@ -160,16 +160,16 @@ public class BaseEnemy : DataBase
 		public int length;
 		public DataAttack()
 		{
-			type = CsvReader.Int(aa[1]);
-			sideDir = CsvReader.Int(aa[2]);
-			sidePos = CsvReader.Int(aa[3]);
-			sidePosAdd = CsvReader.Int(aa[4]);
-			bulletDir = CsvReader.Int(aa[5]);
-			bulletDirAdd = CsvReader.Int(aa[6]);
-			wait = CsvReader.Float(aa[7]);
-			speedrate = CsvReader.Float(aa[8]);
-			weight = CsvReader.Int(aa[9]);
-			length = CsvReader.Int(aa[10]);
+			type = CsvReader.Int(row[1]);
+			sideDir = CsvReader.Int(row[2]);
+			sidePos = CsvReader.Int(row[3]);
+			sidePosAdd = CsvReader.Int(row[4]);
+			bulletDir = CsvReader.Int(row[5]);
+			bulletDirAdd = CsvReader.Int(row[6]);
+			wait = CsvReader.Float(row[7]);
+			speedrate = CsvReader.Float(row[8]);
+			weight = CsvReader.Int(row[9]);
+			length = CsvReader.Int(row[10]);
 		}
 	}
 	public class DataAttackFront
@@ -186,15 +186,15 @@ public class BaseEnemy : DataBase
 
 		public DataAttackFront()
 		{
-			weight = CsvReader.Int(aa[1]);
-			length = CsvReader.Int(aa[2]);
-			speedrate = CsvReader.Float(aa[3]);
-			left = CsvReader.Float(aa[4]);
-			right = CsvReader.Float(aa[5]);
-			max = CsvReader.Int(aa[6]);
-			order = CsvReader.Int(aa[7]);
-			wait = CsvReader.Float(aa[8]);
-			pc = CsvReader.Int(aa[9]);
+			weight = CsvReader.Int(row[1]);
+			length = CsvReader.Int(row[2]);
+			speedrate = CsvReader.Float(row[3]);
+			left = CsvReader.Float(row[4]);
+			right = CsvReader.Float(row[5]);
+			max = CsvReader.Int(row[6]);
+			order = CsvReader.Int(row[7]);
+			wait = CsvReader.Float(row[8]);
+			pc = CsvReader.Int(row[9]);
 		}
 	}
 
@@ -208,15 +208,15 @@ public class BaseEnemy : DataBase
 
 		public DataJumpif()
 		{
-			string[] buff = (aa[1] as string).Split('=');
+			string[] buff = (row[1] as string).Split('=');
 			min = int.Parse(buff[1].Replace("%", string.Empty));
-			buff = (aa[2] as string).Split('=');
+			buff = (row[2] as string).Split('=');
 			max = int.Parse(buff[1].Replace("%", string.Empty));
 
-			for (int i = 3; i < aa.Count - 1; i++)
+			for (int i = 3; i < row.Count - 1; i++)
 			{
-				if ("" + aa[i] == string.Empty) break;
-				buff = (aa[i] as string).Split('=');
+				if ("" + row[i] == string.Empty) break;
+				buff = (row[i] as string).Split('=');
 				rabel.Add(buff[0]);
 				percent.Add(int.Parse(buff[1].Replace("%", string.Empty)));
 			}
@@ -233,10 +233,10 @@ public class BaseEnemy : DataBase
 			string[] buff;
 
 
-			for (int i = 1; i < aa.Count - 1; i++)
+			for (int i = 1; i < row.Count - 1; i++)
 			{
-				if ("" + aa[i] == string.Empty) break;
-				buff = (aa[i] as string).Split('=');
+				if ("" + row[i] == string.Empty) break;
+				buff = (row[i] as string).Split('=');
 				rabel.Add(buff[0]);
 				percent.Add(int.Parse(buff[1].Replace("%", string.Empty)));
 			}
@@ -248,7 +248,7 @@ public class BaseEnemy : DataBase
 
 		public DataJumpif3()
 		{
-			rabel = aa[1] as string;
+			rabel = row[1] as string;
 		}
 	}
 
@@ -526,7 +526,7 @@ public class BaseEnemy : DataBase
 		}
 	}
 
-	IEnumerator Test()
+	IEnumerator CreateSigns()
 	{
 		yield return new WaitForEndOfFrame();
 		for (var i = 0; i < data.Count; i++)
@@ -560,7 +560,7 @@ public class BaseEnemy : DataBase
 		if (isSign == false && signParent.gameObject.activeInHierarchy == true)
 		{
 			isSign = true;
-			StartCoroutine(Test());
+			StartCoroutine(CreateSigns());
 		}
 
 	}
@@ -1271,8 +1271,6 @@ public class BaseEnemy : DataBase
 					float endrolltime =70f;
 					float framemax = 685f;
 
-
-					float adis = endrolltime / general;
 
 					bool hanareru = false;
 

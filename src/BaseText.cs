@@ -12,13 +12,11 @@ public class BaseText : DataBase
 		public TextLocalize text = new TextLocalize();
 		public Data()
 		{
-			id = CsvReader.Int(aa[0]);
-			int i = System.Enum.GetNames(typeof(MyTextLanguage)).Length;
-			int j;
-			for (int n = 0; n < i; n++)
+			id = CsvReader.Int(row[0]);
+			int languageCount = System.Enum.GetNames(typeof(MyTextLanguage)).Length;
+			for (int n = 0; n < languageCount; n++)
 			{
-				j= n + 1;
-				text.settingLanguage [n].text =("" + aa [j]).Replace("\\n", "\n");
+				text.settingLanguage [n].text =("" + row [n + 1]).Replace("\\n", "\n");
 			}
 		}
 	}

@@ -32,9 +32,9 @@ public class BattleManager : MonoBehaviour {
 
 	public GameObject[] colors_lastbattle;
 	public GameObject[] colors;
-	uint color1 = 0xffffff;
-	uint color2 = 0xFF8200;
-	uint color3 = 0xFF3232;
+	uint clearColor = UIColorController.CLEAR_COLOR;
+	uint normalColor = UIColorController.NORMAL_COLOR;
+	uint deadColor = UIColorController.DEAD_COLOR;
 
 	public Text powerText;
 	public Text hpText;
@@ -115,7 +115,7 @@ public class BattleManager : MonoBehaviour {
 
     public void TutorialColor()
     {
-        SetColor(color1);
+        SetColor(clearColor);
     }
 
 
@@ -218,7 +218,7 @@ public class BattleManager : MonoBehaviour {
 
 		this.starNum.text = "" + StarCalc.GetAllStarNum();
 
-		SetColor(color2);
+		SetColor(normalColor);
 
 		//ターンを1進める
 		AddTurnCnt();
@@ -541,8 +541,8 @@ public class BattleManager : MonoBehaviour {
 		return (int)power;
 	}
 
-	public void PowerDown(int p1) {
-		power -= p1;
+	public void PowerDown(int amount) {
+		power -= amount;
 
 		if (power < 0) {
 			power = 0;
@@ -559,13 +559,13 @@ public class BattleManager : MonoBehaviour {
 
     public void SetHinshiColor()
     {
-        SetColor(color2);
+        SetColor(normalColor);
         UIColorController.SetColor(GameUIColorMode.NORMAL);
     }
 
     public void SetDeathColor()
     {
-        SetColor(color3);
+        SetColor(deadColor);
         UIColorController.SetColor(GameUIColorMode.DEAD);
     }
 
@@ -644,10 +644,10 @@ public class BattleManager : MonoBehaviour {
 			StartPos = mainCamera.ScreenToWorldPoint(input);
 
 			Vector2 v = pcPosition.position;
-			Vector3[] v2 = new Vector3[4];
-			moverect.GetWorldCorners(v2);
-			v.x = Mathf.Clamp((v.x), v2[0].x, v2[2].x);
-			v.y = Mathf.Clamp((v.y), v2[0].y, v2[2].y);
+			Vector3[] corners = new Vector3[4];
+			moverect.GetWorldCorners(corners);
+			v.x = Mathf.Clamp((v.x), corners[0].x, corners[2].x);
+			v.y = Mathf.Clamp((v.y), corners[0].y, corners[2].y);
 			pcPosition.position = v;
 
 			afterimageCnt += Time.deltaTime;
@@ -682,18 +682,18 @@ public class BattleManager : MonoBehaviour {
 
     void NewAfterimage()
 	{
-		GameObject pc = Instantiate(this.pc, pcparent, true);
-		afterimage.Add(pc);
+		GameObject afterimageObject = Instantiate(pc, pcparent, true);
+		afterimage.Add(afterimageObject);
 		afterimagetime.Add(afterimageLife);
-		pc.transform.SetSiblingIndex(0);
-		Destroy(pc.GetComponent<PlayerAnimation>());
+		afterimageObject.transform.SetSiblingIndex(0);
+		Destroy(afterimageObject.GetComponent<PlayerAnimation>());
 
 
 		cntAfter++;
 		cntAfter = cntAfter % 3;
-		if (cntAfter == 0) pc.GetComponent<Image>().color = new Color(1, 1, 0);
-		if (cntAfter == 1) pc.GetComponent<Image>().color = new Color(0, 1, 1);
-		if (cntAfter == 2) pc.GetComponent<Image>().color = new Color(1, 0, 1);
+		if (cntAfter == 0) afterimageObject.GetComponent<Image>().color = new Color(1, 1, 0);
+		if (cntAfter == 1) afterimageObject.GetComponent<Image>().color = new Color(0, 1, 1);
+		if (cntAfter == 2) afterimageObject.GetComponent<Image>().color = new Color(1, 0, 1);
 	}
 
 	private int cntAfter = 0;
@@ -724,8 +724,7 @@ public class BattleManager : MonoBehaviour {
 			a = 1.0f;
 		}
 
-		var col = new Color(r,g,b,a);
-		return col;
+		return new Color(r,g,b,a);
 	}
 
 	void SetColor(uint color) {

@@ -58,9 +58,8 @@ public class BulletManager : MonoBehaviour
     /// <summary>
     /// 弾を生成。
     /// </summary>
-    public void BulletCreate(int type = 0, int sideDir_ = 0, int sidePos = 0, int sidePosAdd = 0, int bulletDir = 0, int bulletDirAdd = 0, float sprate = 1, int weight = 0, int length = 0)
+    public void BulletCreate(int type = 0, int sideDir = 0, int sidePos = 0, int sidePosAdd = 0, int bulletDir = 0, int bulletDirAdd = 0, float sprate = 1, int weight = 0, int length = 0)
     {
-        int sideDir = sideDir_;
         if(sideDir == 4 /*Random*/) sideDir = Random.Range(0, 4);
 
         Vector3[] wcs = new Vector3[4];

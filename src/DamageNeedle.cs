@@ -50,7 +50,7 @@ public class DamageNeedle : MonoBehaviour
     private float eval = 0f;
     private float scaleValue = 0f;
     private float scaleRandValue = 1f;
-    private float runningTime2 = 0f;
+    private float fadeOutRunningTime = 0f;
 
     private void Awake()
     {
@@ -82,19 +82,19 @@ public class DamageNeedle : MonoBehaviour
     {
         if (runningTime > runTime)
         {
-            if (runningTime2 > runFadeOutTime)
+            if (fadeOutRunningTime > runFadeOutTime)
             {
                 return;
             }
 
-            eval = runningTime2 / runFadeOutTime;
+            eval = fadeOutRunningTime / runFadeOutTime;
             deltaTime = Time.fixedDeltaTime;
             transform.position += velocity * deltaTime * (transform.lossyScale.x / 2f) * stopCurve.Evaluate(eval);
 
             scaleValue = scaleCurve.Evaluate(1f - eval) * scaleRandValue;
             transform.localScale = new Vector3(scaleValue, scaleValue, scaleValue);
 
-            runningTime2 += deltaTime;
+            fadeOutRunningTime += deltaTime;
 
             return;
         }
@@ -129,7 +129,7 @@ public class DamageNeedle : MonoBehaviour
     {
         if (runningTime > runTime)
         {
-            if (runningTime2 > runFadeOutTime)
+            if (fadeOutRunningTime > runFadeOutTime)
             {
                 imageColor.a = alphaCurve.Evaluate(0f) * alphaFliction;
                 image.color = imageColor;
@@ -138,7 +138,7 @@ public class DamageNeedle : MonoBehaviour
             }
 
             deltaTime = Time.deltaTime;
-            eval = runningTime2 / runFadeOutTime;
+            eval = fadeOutRunningTime / runFadeOutTime;
             imageColor.a = alphaCurve.Evaluate(1f - eval) * alphaFliction;
             image.color = imageColor;
 

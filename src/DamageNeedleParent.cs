@@ -22,7 +22,7 @@ public class DamageNeedleParent : MonoBehaviour
     private GameObject needleChild;
 
     // 定期実行に必要な変数
-    private float fixedDeltaTime;
+    private float elapsedTime;
     private bool fixedStart;
 
     // 方向用
@@ -33,13 +33,13 @@ public class DamageNeedleParent : MonoBehaviour
 
     // 1回目は素早く
     private bool isPassFirstDelayTime;
-    private float createChild = 0f;
+    private float createdChildCount = 0f;
 
     private void OnEnable()
     {
         isPassFirstDelayTime = false;
         fixedStart = true;
-        createChild = 0f;
+        createdChildCount = 0f;
 
         childDirsLength = oldChildDirs.Length;
     }
@@ -51,14 +51,14 @@ public class DamageNeedleParent : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (createChild >= maxChild)
+        if (createdChildCount >= maxChild)
         {
             return;
         }
 
-        fixedDeltaTime += Time.fixedDeltaTime;
+        elapsedTime += Time.fixedDeltaTime;
 
-        if (!isPassFirstDelayTime && firstDelayTime >= fixedDeltaTime)
+        if (!isPassFirstDelayTime && firstDelayTime >= elapsedTime)
         {
             return;
         }
@@ -66,10 +66,10 @@ public class DamageNeedleParent : MonoBehaviour
         if (!isPassFirstDelayTime)
         {
             isPassFirstDelayTime = true;
-            fixedDeltaTime = 0f;
+            elapsedTime = 0f;
         }
 
-        if (fixedDeltaTime >= createDelayTime)
+        if (elapsedTime >= createDelayTime)
         {
             bool exec = false;
 
@@ -96,9 +96,9 @@ public class DamageNeedleParent : MonoBehaviour
                 childNeedleObj.GetComponent<DamageNeedle>().directionOpt = childDir;
                 childNeedleObj.SetActive(true);
 
-                fixedDeltaTime = 0f;
+                elapsedTime = 0f;
 
-                createChild += 1f;
+                createdChildCount += 1f;
             }
         }
     }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class DataBase: MonoBehaviour {
 
 	public TextAsset csvText;
-    protected static ArrayList aa;
+    protected static ArrayList row;
 
     public void LoadData<T>(TextAsset csvFile, Dictionary<int,T> data) where T : new()
     {
@@ -17,8 +17,8 @@ public class DataBase: MonoBehaviour {
 
         for (int i = 0; i < TextList.Count; i++)
         {
-			aa = TextList[i] as ArrayList;
-            data.Add(CsvReader.Int(aa[0]), new T());
+			row = TextList[i] as ArrayList;
+            data.Add(CsvReader.Int(row[0]), new T());
         }
     }
 
@@ -32,7 +32,7 @@ public class DataBase: MonoBehaviour {
 
 		for (int i = 0; i < TextList.Count; i++)
 		{
-			aa = TextList[i] as ArrayList;
+			row = TextList[i] as ArrayList;
 			data.Add(i, new T());
 		}
 	}

@@ -118,7 +118,7 @@ public class LaserCalcItem {
 	// LaserのLineと一番近い場所を割り出す
 	void CalcNearPoint()
 	{
-		float dist = 0;
+		float t = 0;
 
 		Vector2 nearPointLeft = Vector2.zero;
 		Vector2 nearPointRight = Vector2.zero;
@@ -129,8 +129,8 @@ public class LaserCalcItem {
 		Vector2 rightBottom = GetRightBottom();
 
 		// LaserのLine上でpPosから一番近い場所
-		BulletManager.ClosestPtPointSegment(playerPos, leftTop, rightTop, ref dist, ref nearPointLeft);
-		BulletManager.ClosestPtPointSegment(playerPos, leftBottom, rightBottom, ref dist, ref nearPointRight);
+		BulletManager.ClosestPtPointSegment(playerPos, leftTop, rightTop, ref t, ref nearPointLeft);
+		BulletManager.ClosestPtPointSegment(playerPos, leftBottom, rightBottom, ref t, ref nearPointRight);
 
 		// プレイヤーと近い方を近点にし、そのポイント情報も入れる
 		float distLeft = Vector2.Distance(playerPos, nearPointLeft);

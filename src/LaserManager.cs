@@ -56,8 +56,8 @@ public class LaserManager : MonoBehaviour {
     private float damageCnt;
     private bool isDeath;
 
-    private IEnumerator c1;
-    private IEnumerator c2;
+    private IEnumerator redCoroutine;
+    private IEnumerator whiteCoroutine;
 
     private bool isNear;
     private float secnt;
@@ -72,8 +72,8 @@ public class LaserManager : MonoBehaviour {
         rect = GetComponent<RectTransform>();
         GetComponent<Image>().color = new Color(1f, 0f, 0f, alpcnt);
 
-        c1 = LaserRed();
-        StartCoroutine(c1);
+        redCoroutine = LaserRed();
+        StartCoroutine(redCoroutine);
         white = transform.GetChild(0).GetComponent<RectTransform>();
 
         particleObj = Instantiate(particlePrefab, sortGrp.transform, false);
@@ -95,11 +95,11 @@ public class LaserManager : MonoBehaviour {
         if (BattleManager.isDeath || BattleManager.isNotCtrl) {
             if (!BattleManager.main.isTutorial) {
                 isStoping = true;
-                if (c1 != null) {
-                    StopCoroutine(c1);
+                if (redCoroutine != null) {
+                    StopCoroutine(redCoroutine);
                 }
-                if (c2 != null) {
-                    StopCoroutine(c2);
+                if (whiteCoroutine != null) {
+                    StopCoroutine(whiteCoroutine);
                 }
                 return;
             }
@@ -108,11 +108,11 @@ public class LaserManager : MonoBehaviour {
 
     public void ReStart() {
         print("レーザー再開");
-        if (c1 != null) {
-            StartCoroutine(c1);
+        if (redCoroutine != null) {
+            StartCoroutine(redCoroutine);
         }
-        if (c2 != null) {
-            StartCoroutine(c2);
+        if (whiteCoroutine != null) {
+            StartCoroutine(whiteCoroutine);
         }
     }
 
@@ -234,8 +234,8 @@ public class LaserManager : MonoBehaviour {
             yield return null;
         }
 
-        c2 = LaserWhite();
-        StartCoroutine(c2);
+        whiteCoroutine = LaserWhite();
+        StartCoroutine(whiteCoroutine);
 
         yield return new WaitForSeconds(0.5f);
         float amax = 0.65f;
@@ -339,11 +339,11 @@ public class LaserManager : MonoBehaviour {
         spreadAngle = particleMaxAngle - ((particleMaxAngle - particleMinAngle) * lerp * (1 / TOUCH_LERP));
 
         var lazerLineVerticalVector = Rotate(item.GetDirection(), 90f).normalized;
-        var test = Vector2.Dot(newdir, lazerLineVerticalVector);
+        var side = Vector2.Dot(newdir, lazerLineVerticalVector);
         Vector2 dir1;
         Vector2 dir2;
         bool isLeft;
-        if (test < 0) {
+        if (side < 0) {
             // 左
             dir1 = Rotate(newSpDir, spreadAngle / 2f).normalized;
             dir2 = Rotate(newSpDir, -(spreadAngle / 2f)).normalized;

@@ -23,7 +23,7 @@ public class PlayerAnimation : MonoBehaviour {
     public Image sword;
     private Sprite[] attack_sword;
 
-    private Sprite[] temp;
+    private Sprite[] currentSprites;
     private Type type;
     private float animeCnt;
     public bool isPause;
@@ -60,10 +60,10 @@ public class PlayerAnimation : MonoBehaviour {
     public void ChengeSprite(Type type, float speedAdd) {
         switch (type) {
             case Type.walk:
-                temp = walk;
+                currentSprites = walk;
                 break;
             case Type.nearwalk:
-                temp = nearwalk;
+                currentSprites = nearwalk;
                 break;
         }
         animeSP = 5f + speedAdd;
@@ -76,28 +76,28 @@ public class PlayerAnimation : MonoBehaviour {
         animeSP = 5f;
         switch (type) {
             case Type.walk:
-                temp = walk;
+                currentSprites = walk;
                 break;
             case Type.nearwalk:
-                temp = nearwalk;
+                currentSprites = nearwalk;
                 break;
             case Type.death:
-                temp = death;
+                currentSprites = death;
                 break;
             case Type.hit:
-                temp = hit;
+                currentSprites = hit;
                 break;
             case Type.down:
-                temp = down;
+                currentSprites = down;
                 break;
             case Type.flash:
                 animeSP = 9f;
-                temp = flash;
+                currentSprites = flash;
                 break;
             case Type.attack:
                 animeSP = 27f;
                 isSword = true;
-                temp = attack;
+                currentSprites = attack;
                 break;
         }
         switch (type) {
@@ -116,7 +116,7 @@ public class PlayerAnimation : MonoBehaviour {
         sword.enabled = false;
     }
     public bool Fin() {
-        return animeCnt * animeSP * speedRate > temp.Length;
+        return animeCnt * animeSP * speedRate > currentSprites.Length;
     }
     // Update is called once per frame
     private void LateUpdate() {
@@ -128,11 +128,11 @@ public class PlayerAnimation : MonoBehaviour {
         }
         animeCnt += Time.deltaTime;
         if (isLastStop) {
-            if ((int)(animeCnt * animeSP * speedRate) >= temp.Length) {
+            if ((int)(animeCnt * animeSP * speedRate) >= currentSprites.Length) {
                 return;
             }
         }
-        GetComponent<Image>().sprite = temp[(int)(animeCnt * animeSP * speedRate % temp.Length)];
+        GetComponent<Image>().sprite = currentSprites[(int)(animeCnt * animeSP * speedRate % currentSprites.Length)];
         sword.sprite = attack_sword[(int)(animeCnt * animeSP * speedRate % attack_sword.Length)];
 
         if (isSword) {
