@@ -55,8 +55,7 @@ public class BaseSaveDataPrefs : SaveDataSerializer, ISerializationCallbackRecei
 		}
 		// Example: stored 100 s, counting started at active time 40, now 55, so this returns 115
 		// and leaves the stored value at 100.
-		float result = GetFloat("playtime", 0f) + activeTime;
-		return result;
+		return GetFloat("playtime", 0f) + activeTime;
 	}
 	/// <summary> プレイ時間計測開始 </summary>
 	public void StartCountPlayTime()

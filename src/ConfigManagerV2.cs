@@ -72,8 +72,8 @@ public class ConfigManagerV2 : MonoBehaviour
                 return;
             }
             AudioManager.Instance.OnPlaySE("OK_Button");
-            bool flag = OnSaveConfig();
-			if(flag)
+            bool isSaved = OnSaveConfig();
+			if(isSaved)
 			{
 				DialogManager dialog = GetComponent<DialogManager>();
 				StartCoroutine(OnSave(dialog));
@@ -111,8 +111,8 @@ public class ConfigManagerV2 : MonoBehaviour
         switch (type)
 		{
 			case DialogManagerCallbackType.OK:
-				bool flag = OnSaveConfig();
-				if(flag)
+				bool isSaved = OnSaveConfig();
+				if(isSaved)
 				{
 					StartCoroutine(OnSave((DialogManager)sender));
 				}
@@ -155,13 +155,13 @@ public class ConfigManagerV2 : MonoBehaviour
 
 	private bool OnSaveConfig()
 	{
-		bool flag = SystemConfig.SaveConfig();
-		if(!flag)
+		bool isSaved = SystemConfig.SaveConfig();
+		if(!isSaved)
 		{
 			//何かあったらエラーダイアログを表示する必要がある
-			return flag;
+			return isSaved;
 		}
-        return flag;
+        return isSaved;
 	}
 
 	public void OnSliderBGM()
@@ -218,8 +218,8 @@ public class ConfigManagerV2 : MonoBehaviour
     {
         List<Dropdown.OptionData> options = new List<Dropdown.OptionData>();
         Dropdown.OptionData item;
-        int num = Enum.GetNames(typeof(MyTextLanguage)).Length;
-        for (int i = 0; i < num; ++i)
+        int languageCount = Enum.GetNames(typeof(MyTextLanguage)).Length;
+        for (int i = 0; i < languageCount; ++i)
         {
             item = new Dropdown.OptionData();
             item.text = BaseText.data[11000 + i].text.GetText();

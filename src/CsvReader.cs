@@ -52,7 +52,7 @@ public class CsvReader
 				while (true)
 				{
 					//走査位置のインデックスを更新
-					j = csvText.IndexOf((char)'"', j + 1);
+					j = csvText.IndexOf('"', j + 1);
 
 					//文字列が終わってしまっている場合、不正なCSVファイルなので例外を発生
 					if (j < 0)
@@ -200,15 +200,15 @@ public class CsvReader
 		int[] result=new int[0];
 		if ((a as string) != string.Empty)
 		{
-		ArrayList equals=null;
-		NewArray((""+a),ref equals);
-		DeleteComment(ref equals);
-		DeleteHeadNull(ref equals);
-		if (equals.Count == 0)
+		ArrayList rows=null;
+		NewArray((""+a),ref rows);
+		DeleteComment(ref rows);
+		DeleteHeadNull(ref rows);
+		if (rows.Count == 0)
 		{
 			return null;
 		}
-			ArrayList ary = equals [0] as ArrayList;
+			ArrayList ary = rows [0] as ArrayList;
 			result = new int[ary.Count];
 			for (int i = 0; i < ary.Count; i++)
 			{
@@ -220,35 +220,35 @@ public class CsvReader
 	public static int[,] Ints2(object a)
 	{
 		int[,] result=new int[0,0];
-		List<int[]> temp = new List<int[]>();
+		List<int[]> lines = new List<int[]>();
 		if ((a as string) != string.Empty)
 		{
-			ArrayList equals=null;
-			NewArray((""+a),ref equals);
-			DeleteComment(ref equals);
-			DeleteHeadNull(ref equals);
-			if (equals.Count == 0)
+			ArrayList rows=null;
+			NewArray((""+a),ref rows);
+			DeleteComment(ref rows);
+			DeleteHeadNull(ref rows);
+			if (rows.Count == 0)
 			{
 				return null;
 			}
 			int[] tempLine=null;
-			ArrayList ary = equals [0] as ArrayList;
+			ArrayList ary = rows [0] as ArrayList;
 			for (int j = 0; j < ary.Count; j++)
 			{
 				tempLine = Ints(ary[j]);
-				temp.Add (tempLine);
+				lines.Add (tempLine);
 			}
 		}
-		if (temp.Count > 0)
+		if (lines.Count > 0)
 		{
 			int width = 0;
-			foreach (int[] line in temp) { width = System.Math.Max (width, line.Length); }
-			result = new int[temp.Count, width];
-			for (int i = 0; i < temp.Count; i++)
+			foreach (int[] line in lines) { width = System.Math.Max (width, line.Length); }
+			result = new int[lines.Count, width];
+			for (int i = 0; i < lines.Count; i++)
 			{
-				for (int j = 0; j < temp [i].Length; j++)
+				for (int j = 0; j < lines [i].Length; j++)
 				{
-					result [i, j] = temp [i] [j];
+					result [i, j] = lines [i] [j];
 				}
 			}
 		}

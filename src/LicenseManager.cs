@@ -55,12 +55,12 @@ public class LicenseManager : MonoBehaviour
             str = str.Replace("\r", string.Empty);    // 全ての \r をカラに置き換え   string.Empty   ""
             str = str.Replace("\n", string.Empty);    // 全ての \n をカラに置き換え
 
-            LicenseJson title = JsonUtility.FromJson<LicenseJson>(str);
+            LicenseJson license = JsonUtility.FromJson<LicenseJson>(str);
             GameObject element = Instantiate(elementObj, scrollRect.content.transform);
 
             LicenseItem item = element.GetComponent<LicenseItem>();
-            item.SetTitle( title.title );
-            item.SetBody( title.content );
+            item.SetTitle( license.title );
+            item.SetBody( license.content );
 
             // Clones are activated explicitly, so entries show even if the template object is
             // inactive.

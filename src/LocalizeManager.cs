@@ -35,17 +35,12 @@ public class LocalizeManager : MonoBehaviour
 
     private void OnUpdateLanguage()
     {
-        string str;
-
-        int cnt = localizeDataList.Count;
-
         foreach (var data in localizeDataList)
         {
             var targetText = data.targetText;
             if (targetText != null)
             {
-                str = GetText(data.textId, -1);
-                targetText.text = str;
+                targetText.text = GetText(data.textId, -1);
             }
         }
     }

@@ -67,9 +67,7 @@ public class ProfileManager : MonoBehaviour
         }
             
 
-        string versionData = "";
-        versionData = Application.version; //アプリケーションのバージョンを取得するコード
-        versionText.text = versionData;
+        versionText.text = Application.version; //アプリケーションのバージョンを取得するコード
     }
 
     private void Update()

@@ -122,8 +122,7 @@ public class SaveData : SaveDataSerializer, ISerializationCallbackReceiver
 	//--------------------------------------------------------------------------------
 	public static string GetSaveFilePath()
 	{
-		var path = string.Format("{0}/{1}", GetSaveDirPath(), _saveFileName);
-		return path;
+		return string.Format("{0}/{1}", GetSaveDirPath(), _saveFileName);
 	}
 
 	public static string GetSaveDirPath()

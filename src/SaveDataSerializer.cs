@@ -23,8 +23,7 @@ public class SaveDataSerializer
 		var bf = new BinaryFormatter();
 		bf.Binder = new SaveDataBinder();
 		var ms = new MemoryStream(System.Convert.FromBase64String(str));
-		var obj = (T)bf.Deserialize(ms);
-		return obj;
+		return (T)bf.Deserialize(ms);
 	}
 
 	/// <summary> セーブデータに含まれる型のみ復元を許可する </summary>

@@ -115,8 +115,6 @@ public class UnlockCheckManager : MonoBehaviour
                         // the Save call in Callback.
                         SaveData.Instance.rush.SetUnlocked(enemyId, true);
 
-                        var noticeId = (enemyId - 1) * 8 - 1;
-
                         isUnlockedAny = true;
                         break;
                     }
@@ -129,7 +127,7 @@ public class UnlockCheckManager : MonoBehaviour
         {
             // The ending is considered only when no enemy unlocked on this pass and the stars
             // total exactly 18; the saved flag limits it to one showing.
-            if (StarCalc.GetAllStarNum() == 18)
+            if (StarCalc.GetAllStarNum() == StarCalc.MAX_STAR)
             {
                 bool isEndingUnlock = SaveData.Instance.main.GetBoolean("is_show_ending_dialog", false);
                 if (isEndingUnlock == false)
@@ -159,8 +157,8 @@ public class UnlockCheckManager : MonoBehaviour
         }
 
         bool found = false;
-        var keys = onUnlockCheckedCallback.GetInvocationList();
-        foreach (UnlockCheckedCallback d in keys)
+        var delegates = onUnlockCheckedCallback.GetInvocationList();
+        foreach (UnlockCheckedCallback d in delegates)
         {
             if (d.Equals(action))
             {
@@ -182,8 +180,8 @@ public class UnlockCheckManager : MonoBehaviour
             return;
         }
 
-        var keys = onUnlockCheckedCallback.GetInvocationList();
-        foreach (UnlockCheckedCallback d in keys)
+        var delegates = onUnlockCheckedCallback.GetInvocationList();
+        foreach (UnlockCheckedCallback d in delegates)
         {
             if (d.Equals(action))
             {

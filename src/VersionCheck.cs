@@ -183,10 +183,10 @@ public class VersionCheck : MonoBehaviour
       {
     	  // 成功
         if (D) Debug.Log("VersionCheck.CheckVersion -> " + request.downloadHandler.text);
-        string test = request.downloadHandler.text;
+        string json = request.downloadHandler.text;
         try
         {
-          VersionCheckDistribution vcd = JsonUtility.FromJson<VersionCheckDistribution>(test);
+          VersionCheckDistribution vcd = JsonUtility.FromJson<VersionCheckDistribution>(json);
           if (V) Debug.LogWarning("iOS Version -> " + vcd.iOS.version);
           // Only the Android entry is compared; the iOS entry is just logged.
           distItem = vcd.android;
