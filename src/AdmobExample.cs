@@ -62,14 +62,12 @@ public class AdmobExample : MonoBehaviour
 
     private IEnumerator StartReward()
     {
-        var i = AdmobManager.Instance.ShowReward(RewardCallbackBeginOnly);
-        yield return i;
+        yield return AdmobManager.Instance.ShowReward(RewardCallbackBeginOnly);
     }
 
     private IEnumerator StartInterstitial()
     {
-        var i = AdmobManager.Instance.ShowInterstitial(HP1Admob.GetIntersitialUnitId(), InterstitialCallbackBeginOnly, true);
-        yield return i;
+        yield return AdmobManager.Instance.ShowInterstitial(HP1Admob.GetIntersitialUnitId(), InterstitialCallbackBeginOnly, true);
     }
 
     private void RewardCallbackBeginOnly(System.Object sender, RequestCode responseCode)

@@ -52,19 +52,12 @@ public class AdmobInterstitialItem
 
     private void HandleFailedToLoad(object sender, EventArgs e)
     {
-        if (D)
-        {
-        }
-
         _isLoadFailed = true;
         _lastLoadFailedTime = Time.realtimeSinceStartup;
     }
 
     public void Reload()
     {
-        if (D)
-        {
-        }
         Init();
     }
 

@@ -172,14 +172,14 @@ public class AdmobManager : BaseAds
 
         if (isResult == true)
         {
-            System.EventHandler<System.EventArgs> event1 = delegate (object handler, System.EventArgs EventArgs) {
+            System.EventHandler<System.EventArgs> onClosed = delegate (object sender, System.EventArgs args) {
                 if (callback != null)
                 {
                     callback(Instance, InterstitialResponseCode.Closed);
                 }
             };
 
-            this.interstitialItem[id].OnAdClosed(event1);
+            this.interstitialItem[id].OnAdClosed(onClosed);
 
 
             if (callback != null)

@@ -59,7 +59,7 @@ public static class AndroidUtil {
 			if (apiLevel >= VERSION_CODE_K) {
 				return true;
 			}
-			if (getExternalStorageState () == "mounted" && checkSelfPermission (AndroidPermission.WRITE_EXTERNAL_STORAGE)) {
+			if (getExternalStorageState () == AndroidExternalStorageState.MEDIA_MOUNTED && checkSelfPermission (AndroidPermission.WRITE_EXTERNAL_STORAGE)) {
 				return true;
 			}
 			return false;
@@ -78,7 +78,7 @@ public static class AndroidUtil {
 				return true;
 			}
 			string state = getExternalStorageState ();
-			if (state == "mounted" || state == "mounted_ro") {
+			if (state == AndroidExternalStorageState.MEDIA_MOUNTED || state == AndroidExternalStorageState.MEDIA_MOUNTED_READ_ONLY) {
 				if (checkSelfPermission (AndroidPermission.WRITE_EXTERNAL_STORAGE)) {
 					return true;
 				}
