@@ -315,7 +315,6 @@ static class BattleScene
 		return go;
 	}
 
-	/// <summary>The stage clear dialog: enemy image and name, clear and best turn, three stars; OK shares, Cancel goes back.</summary>
 	/// <summary>A result screen: its dialog with the manager T, wired as the other menus are but with no header of its own.</summary>
 	static T ResultScreen<T>(string name, GameObject canvas) where T : ResultBase
 	{
@@ -325,6 +324,7 @@ static class BattleScene
 		return m;
 	}
 
+	/// <summary>The stage clear dialog: enemy image and name, clear and best turn, three stars; OK shares, Cancel goes back.</summary>
 	static GameObject StageClear(GameObject canvas, SpriteAtlas atlas)
 	{
 		var m = ResultScreen<StageClearManager>("StageClear", canvas);

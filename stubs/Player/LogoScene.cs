@@ -11,7 +11,7 @@ static class LogoScene
 
 		var boot = Kit.Dialog<Hp1HeroDialogManager>("BootLogo", canvas, 10);
 		Kit.Set(boot, "isAutoStart", false);
-		Kit.Set(boot, "dialogButtonType", System.Enum.ToObject(Kit.Get<object>(boot, "dialogButtonType").GetType(), 2));
+		Kit.Set(boot, "dialogButtonType", System.Enum.Parse(Kit.Get<object>(boot, "dialogButtonType").GetType(), "None"));
 		Kit.Image("Logo", Kit.Body(boot));
 		boot.transform.Find("MainDialog/ButtonLayout").gameObject.SetActive(false);
 

@@ -170,18 +170,17 @@ static class Program
 	static void Show()
 	{
 		var all = Runtime.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject).ToList();
-		var buttonNames = new List<string>();
 		foreach (var go in all)
 		{
 			foreach (var t in go.GetComponents<Text>())
-				if (t.enabled) Runtime.Print("text " + PathName(go, all) + ": " + t.text.Replace("\r", "").Replace("\n", " / "));
+				if (t.enabled) Runtime.Print("text " + PathName(go) + ": " + t.text.Replace("\r", "").Replace("\n", " / "));
 			if (go.GetComponent<Selectable>() != null && EventSystem.CanClick(go))
-				Runtime.Print((go.GetComponent<Button>() != null ? "button " : "control ") + PathName(go, all));
+				Runtime.Print((go.GetComponent<Button>() != null ? "button " : "control ") + PathName(go));
 		}
 	}
 
 	/// <summary>The shortest end of the object's path that names it alone among the live objects.</summary>
-	static string PathName(GameObject go, List<GameObject> all)
+	static string PathName(GameObject go)
 	{
 		string path = go.name;
 		Transform t = go.transform;

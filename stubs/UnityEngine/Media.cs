@@ -3,7 +3,6 @@
 // AnimationCurve, ParticleSystem and its modules, SpriteRenderer, SpriteMask and SpriteAtlas. Nothing
 // is drawn or heard: each keeps the state the game reads back.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Reflection;
 using Newtonsoft.Json;
@@ -108,8 +107,7 @@ namespace UnityEngine
 
 		static string DeviceDir(string sub)
 		{
-			string dir = Path.Combine(Application.persistentDataPath, sub);
-			return dir;
+			return Path.Combine(Application.persistentDataPath, sub);
 		}
 
 		public T Call<T>(string methodName, params object[] args) { return (T)Answer(methodName, args); }
