@@ -1225,7 +1225,7 @@ public class BaseEnemy : DataBase
 					for (int i = 0; i < 12; i++)
 					{
 						Vector3 pos = cut1.transform.localPosition;
-						pos.x = -1.81818190f * i;
+						pos.x = -20f / 11f * i;
 						cut1.transform.localPosition = pos;
 						yield return new WaitForSeconds(0.2f);
 					}
@@ -1377,12 +1377,12 @@ public class BaseEnemy : DataBase
 					//@staff_logo_end
 					for (int i = 0; i < 13; i++)
 					{
-						float a2 = 0;
+						float alpha = 0;
 						if (i > 0)
 						{
-							a2 = (float)i / 12f;
+							alpha = (float)i / 12f;
 						}
-						logos[logonum].alpha = a2;
+						logos[logonum].alpha = alpha;
 						yield return new WaitForSeconds(1f / 12);
 					}
 					yield return new WaitForSeconds(2f);
@@ -1390,12 +1390,12 @@ public class BaseEnemy : DataBase
 
 					for (int i = 0; i < 13; i++)
 					{
-						float a2 = 0;
+						float alpha = 0;
 						if (i > 0)
 						{
-							a2 = (float)i / 12f;
+							alpha = (float)i / 12f;
 						}
-						logos[logonum].alpha = 1 - a2;
+						logos[logonum].alpha = 1 - alpha;
 						yield return new WaitForSeconds(1f / 12);
 					}
 					logonum++;
@@ -1424,12 +1424,12 @@ public class BaseEnemy : DataBase
 					print("@staff ");
 					for (int i = 0; i < 13; i++)
 					{
-						float a2 = 0;
+						float alpha = 0;
 						if (i > 0)
 						{
-							a2 = (float)i / 12f;
+							alpha = (float)i / 12f;
 						}
-						staff_black.color = new Color(0, 0, 0, a2);
+						staff_black.color = new Color(0, 0, 0, alpha);
 						yield return new WaitForSeconds(1f / 12);
 					}
 
@@ -1714,12 +1714,12 @@ public class BaseEnemy : DataBase
 
 		for (int i = 0; i < 13; i++)
 		{
-			float a2 = 0;
+			float alpha = 0;
 			if (i > 0)
 			{
-				a2 = (float)i / 12f;
+				alpha = (float)i / 12f;
 			}
-			skipButton.alpha = a2;
+			skipButton.alpha = alpha;
 			yield return new WaitForSeconds(1f / 12);
 		}
 	}

@@ -572,7 +572,7 @@ public class BattleManager : MonoBehaviour {
 	IEnumerator NextTitle() {
 		//フェードアウト
 		for (int i = 0; i < 20; i++) {
-			endroll.alpha = 1.0f - 0.05263158f * i;
+			endroll.alpha = 1.0f - 1f / 19f * i;
 			yield return new WaitForSeconds(0.05f);
 		}
 

@@ -36,10 +36,10 @@ public class ButtonManager:MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
     {
         target = this.GetComponent<Button>();
         isInteractableOld = !target.interactable;
-        Update2();
+        UpdateInteractableColor();
     }
 
-    void Update2()
+    void UpdateInteractableColor()
     {
         if(target.interactable
             && isInteractableOld != target.interactable
@@ -71,7 +71,7 @@ public class ButtonManager:MonoBehaviour,IPointerDownHandler, IPointerUpHandler,
 
     void Update()
     {
-         Update2();
+         UpdateInteractableColor();
     }
 
     //やり方間違うと isPress = true のまんまになって、ボタン上部でマウス離しても元の色に戻らないからいけない。
